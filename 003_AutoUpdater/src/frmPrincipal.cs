@@ -369,7 +369,7 @@ namespace AutoUpdater
             try
             {
                 downloader.Proxy = GetProxy();
-                downloader.DownloadFileAsync(new Uri(url_descarga), program_path + "\\Update" + ((extension_fich_descarga != string.Empty) ? "." + extension_fich_descarga : ""));
+                downloader.DownloadFileAsync(new Uri(url_descarga), program_path + "\\update" + ((extension_fich_descarga != string.Empty) ? "." + extension_fich_descarga : ""));
                 TxtUPdate.Clear();
                 TxtUPdate.Text = "Descargando actualización...\n";
                 TxtUPdate.Focus();

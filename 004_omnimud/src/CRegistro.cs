@@ -742,9 +742,7 @@ namespace omnimud {
             Convert.ToString(misopciones.UseCharacterRepeat),Convert.ToInt32(misopciones.CharacterRepeat).ToString());
       }
       /// <summary>
-      /// Registry value names ignore case, so "Options" here and "options" in SetGlobalOptions
-      /// refer to the same value. With nothing stored, the defaults log to a logs folder under the
-      /// startup path.
+      /// With nothing stored, the defaults log to a logs folder under the startup path.
       /// </summary>
       public static COptions GetGlobalOptions(){//Métodos útiles para el manejo de opciones
          string result=CRegistro.GetSetting("","Options");         
@@ -759,7 +757,7 @@ namespace omnimud {
          // on reading.
          misopciones.OptionLevel=COptions.OptionsLevels.Global;
          string sOpciones=_get_options_string(misopciones);
-         return CRegistro.SaveSetting("","options",sOpciones);
+         return CRegistro.SaveSetting("","Options",sOpciones);
       }
       /// <summary>
       /// With no mud options saved, this returns the globals with the mud name added to the log
@@ -795,7 +793,7 @@ namespace omnimud {
             return false;
          misopciones.OptionLevel=COptions.OptionsLevels.Mud;
          string sOpciones=_get_options_string(misopciones);
-         return CRegistro.SaveSetting("muds\\"+MudID,"options",sOpciones);         
+         return CRegistro.SaveSetting("muds\\"+MudID,"Options",sOpciones);         
       }
 
       /// <summary>
@@ -992,7 +990,7 @@ namespace omnimud {
          }   
          RegistryKey k2=Registry.CurrentUser.OpenSubKey ("Software\\PriverexSoftware\\omnimud\\muds\\"+MudID, true);
          try{
-            k2.SetValue("pathsdictionary",auxCadena,RegistryValueKind.MultiString);
+            k2.SetValue("PathsDictionary",auxCadena,RegistryValueKind.MultiString);
             return true;
          }catch(Exception){
             return false;

@@ -10,7 +10,7 @@ namespace omnimud
     /// A WebClient that carries the playback settings of one sound while it downloads. Sueno starts
     /// true.
     /// </summary>
-    public class s : WebClient
+    public class CSoundDownloader : WebClient
     {
         public CSounds.SoundType SoundType { get { return _sound_type; } set { _sound_type = value; } }
         public string FileName { get { return _file_name; } set { _file_name = value; } }
@@ -34,12 +34,12 @@ namespace omnimud
         private string _type;
         private bool _sueno = true;
 
-        public s() { }
+        public CSoundDownloader() { }
         /// <summary>
         /// This constructor does not set FileName, so IsDownloading cannot find the sound until
         /// FileName is assigned.
         /// </summary>
-        public s(CSounds.SoundType PSoundType, string PSoundPath, string PName, int PVolume, int PLoop, int PPriority, bool PContin, string PType)
+        public CSoundDownloader(CSounds.SoundType PSoundType, string PSoundPath, string PName, int PVolume, int PLoop, int PPriority, bool PContin, string PType)
         {
             this._sound_type = PSoundType;
             this._sound_path = PSoundPath;
@@ -53,11 +53,11 @@ namespace omnimud
 
         private void InitializeComponent()
         {
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(s));
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(CSoundDownloader));
             this.Headers = ((System.Net.WebHeaderCollection)(resources.GetObject("$this.Headers")));
         }
     }
-    public class CSoundDownloaderCollection : List<s>
+    public class CSoundDownloaderCollection : List<CSoundDownloader>
     {
         /// <summary>
         /// Matching is on FileName, exact and case-sensitive, not on Name.
@@ -65,7 +65,7 @@ namespace omnimud
         public bool IsDownloading(string name)
         {
             bool dow = false;
-            foreach (s sn in this)
+            foreach (CSoundDownloader sn in this)
             {
                 if (sn.FileName == name)
                 {

@@ -11,7 +11,7 @@ using System.Windows.Forms;
 using System.Media;
 using System.Reflection;
 using OmnimudCommonRules;
-using irrKlang;
+using IrrKlang;
 using System.Threading;
 using System.Text;
 using System.Web;
@@ -1305,7 +1305,7 @@ namespace omnimud
                 estado = ClientState.Disconnected;
 
                 // se desconecta el servidor mafufando el socket, hay que cerrar el programa
-                if (e.DisconnectBy == CloseBy.client)
+                if (e.DisconnectBy == EventDisconnect.DisconnectByReasons.Server)
                 {
                     Close();
                 }
@@ -3300,7 +3300,7 @@ namespace omnimud
             if (tr == null) return;
             
             // Ejecución de orden
-            if (tr.What == CTrigger.TriggerAction.Boot || tr.What == CTrigger.TriggerAction.OmCode)
+            if (tr.What == CTrigger.TriggerAction.Boot || tr.What == CTrigger.TriggerAction.SendCommand)
             {
                 #region Acción de comando boot
                 #region Con expresiones regulares?

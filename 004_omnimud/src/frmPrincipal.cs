@@ -183,7 +183,7 @@ namespace omnimud
             // Asks only when no personal data is stored and the PersonalInfo setting read here is
             // empty. Answering No shows where to enter the data later and saves a PersonalInfo
             // setting.
-            if ((CRegistro.GetPersonalInfo() == null) && (String.IsNullOrEmpty(CRegistro.GetSetting("PersonalInfo", "DontAskmeAgain"))))
+            if ((CRegistro.GetPersonalInfo() == null) && (String.IsNullOrEmpty(CRegistro.GetSetting("PersonalInfo", "DontAskMeAgain"))))
             { //No tiene información personal...
                 if (MessageBox.Show("¡Atención! Para tu comodidad, se ha implementado un sistema que guarda automáticamente tu nombre y dirección de correo electrónico, para enviarlos automáticamente en los informes de error, sin que tengas que escribirlos cada vez. Te llevará diez segundos, y te ahorrarás escribirla una y otra vez... Bueno, esperemos que no te de muchos errores el programa (sonrisa).\n¿Deseas actualizar tu información personal ahora?", "Información para los informes de error", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.No)
                 {
