@@ -403,14 +403,14 @@ namespace omnimud {
       }
       //**********************************ALIASES*
       public static CAliasCollection GetAliases(string CharacterID){
-         RegistryKey rc=Registry.CurrentUser.OpenSubKey("Software\\PriverexSoftware\\omnimud\\characters\\"+CharacterID);         
+         RegistryKey rc;
          string[]auxAliases,sPares;
          CAlias alias;
          CAliasCollection result=new CAliasCollection();
          if(CRegistro.GetCharacter(CharacterID)==null){//Si no existe  devolvemos null
-            rc.Close();
             return null;
          }
+         rc=Registry.CurrentUser.OpenSubKey("Software\\PriverexSoftware\\omnimud\\characters\\"+CharacterID);
          auxAliases=(string[])rc.GetValue("aliases",null);
          if(auxAliases==null){//Si no hay ningún alias también devolvemos null
             rc.Close();
@@ -486,14 +486,14 @@ namespace omnimud {
       }
       //***********************************TRIGGERS*
       public static CTriggerCollection GetTriggers(string CharacterID){
-         RegistryKey rc=Registry.CurrentUser.OpenSubKey("Software\\PriverexSoftware\\omnimud\\characters\\"+CharacterID);         
+         RegistryKey rc;
          string[]auxTriggers,sPares;
          CTrigger trigger;
          CTriggerCollection result=new CTriggerCollection();
          if(CRegistro.GetCharacter(CharacterID)==null){//Si no existe  devolvemos null
-            rc.Close();
             return null;
          }
+         rc=Registry.CurrentUser.OpenSubKey("Software\\PriverexSoftware\\omnimud\\characters\\"+CharacterID);
          auxTriggers=(string[])rc.GetValue("triggers",null);
          if(auxTriggers==null){//Si no hay ningún trigger también devolvemos null
             rc.Close();
@@ -959,9 +959,9 @@ namespace omnimud {
          string[]auxPathsDictionary,sPares;
          CPathDictionary ptd;
          CPathDictionaryCollection result=new CPathDictionaryCollection();;
-         RegistryKey rc=Registry.CurrentUser.OpenSubKey("Software\\PriverexSoftware\\omnimud\\muds\\"+MudID);
          if(CRegistro.GetMud(MudID)==null)//Si no existe el mud devolvemos null
             return null;
+         RegistryKey rc=Registry.CurrentUser.OpenSubKey("Software\\PriverexSoftware\\omnimud\\muds\\"+MudID);
          auxPathsDictionary=(string[])rc.GetValue("PathsDictionary",null);
          if(auxPathsDictionary==null)//Si no hay ninguna entrada también devolvemos null
             return null;

@@ -339,10 +339,10 @@ End Namespace
         {
             string class_dll;
             class_dll = CharacterID + "_" + TriggerGuid + ".dll";
-            // Trailing backslash removed so the directory comparison below matches
+            // Trailing separator removed so the directory comparison below matches
             // GetDirectoryName, which never ends in one.
-            string base_path = Path.GetFullPath(CTrigger.GetUserTriggerPath()).TrimEnd('\\');
-            string output_path = Path.GetFullPath(base_path + "\\" + class_dll);
+            string base_path = Path.GetFullPath(CTrigger.GetUserTriggerPath()).TrimEnd(Path.DirectorySeparatorChar);
+            string output_path = Path.GetFullPath(Path.Combine(base_path, class_dll));
             // Rejects an ID or guid holding path separators or ".." that would place the DLL
             // outside the trigger folder.
             if (!string.Equals(Path.GetDirectoryName(output_path), base_path, StringComparison.OrdinalIgnoreCase))
@@ -363,7 +363,7 @@ End Namespace
             prms.ReferencedAssemblies.Add(System.Windows.Forms.Application.ExecutablePath);
             prms.ReferencedAssemblies.Add("System.Windows.Forms.dll");
             prms.ReferencedAssemblies.Add("System.dll");
-            prms.ReferencedAssemblies.Add("System.web.dll");
+            prms.ReferencedAssemblies.Add("System.Web.dll");
             if (type == TriggerAction.Sharp)
             {
                 Microsoft.CSharp.CSharpCodeProvider cp = new Microsoft.CSharp.CSharpCodeProvider();
@@ -409,11 +409,11 @@ End Namespace
         {
             string desired_path;
             desired_path = Application.UserAppDataPath;
-            // Without this, LastIndexOf would find the trailing backslash and only drop it instead
+            // Without this, LastIndexOf would find the trailing separator and only drop it instead
             // of the last folder.
-            if (desired_path.EndsWith("\\"))
+            if (desired_path.EndsWith(Path.DirectorySeparatorChar.ToString()))
                 desired_path = desired_path.Substring(0, desired_path.Length - 1);
-            desired_path = desired_path.Substring(0, desired_path.LastIndexOf("\\")); // el path elemento superior
+            desired_path = desired_path.Substring(0, desired_path.LastIndexOf(Path.DirectorySeparatorChar)); // el path elemento superior
             return desired_path;
         }
         /// <summary>

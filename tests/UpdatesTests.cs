@@ -1,0 +1,106 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using ICSharpCode.SharpZipLib.Zip;
+using omnimud.OmnimudReporting;
+using Xunit;
+
+namespace omnimud.Tests
+{
+    public class UpdatesTests
+    {
+        static string NewDir()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "upd-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        static string Beside(string exe)
+        {
+            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe);
+        }
+
+        [Fact]
+        public void AutoUpdaterReadsTheCommandLineOfCheckUpdates()
+        {
+            // Every value carries a '-': read wrongly, AutoUpdater stops at an unknown option or
+            // a missing folder and never fetches the catalog into the folder given with -p.
+            string dir = NewDir();
+            string catalog = Path.Combine(dir, "cat-x.xml");
+            File.WriteAllText(catalog, "<current><version>1.0</version></current>");
+            string args = CCheckUpdates.GetArguments("1.0", "omni-mud", dir, Process.GetCurrentProcess().Id, new Uri(catalog).AbsoluteUri, "my-proxy:8080");
+            Process updater = Process.Start(Beside("AutoUpdater.exe"), args);
+            for (int i = 0; i < 300 && !File.Exists(Path.Combine(dir, "update.xml")) && !updater.HasExited; i++)
+                Thread.Sleep(100);
+            bool fetched = File.Exists(Path.Combine(dir, "update.xml"));
+            if (!updater.HasExited)
+                updater.Kill();
+            Directory.Delete(dir, true);
+            Assert.True(fetched);
+        }
+
+        [Fact]
+        public void ReportServiceNumbersABug()
+        {
+            string file = Path.Combine(NewDir(), "reports.txt");
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            Process service = Process.Start(new ProcessStartInfo(Beside("ReportService.exe"), port + " \"" + file + "\" 60")
+                { UseShellExecute = false, RedirectStandardOutput = true });
+            try
+            {
+                service.StandardOutput.ReadLine();
+                Reporting reporting = new Reporting { Url = "http://127.0.0.1:" + port + "/Reporting.asmx" };
+                object returned = reporting.SendError("1.0", DateTime.Now, "guid", "Linux", "Ana", "ana@example.es", "No conecta", null, null, null, null, 1);
+                Assert.Equal(1, (int)returned);
+                Assert.Contains("report: No conecta", File.ReadAllText(file));
+            }
+            finally
+            {
+                service.Kill();
+                Directory.Delete(Path.GetDirectoryName(file), true);
+            }
+        }
+
+        static void Call(object form, string method)
+        {
+            form.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, null);
+        }
+
+        [Fact]
+        public void AutoUpdaterShowsANewerCatalogAndRunsItsOperations()
+        {
+            string dir = NewDir();
+            string zip = Path.Combine(dir, "update.zip");
+            using (ZipOutputStream z = new ZipOutputStream(File.Create(zip)))
+            {
+                byte[] text = Encoding.UTF8.GetBytes("versión 2");
+                z.PutNextEntry(new ZipEntry("nuevo.txt"));
+                z.Write(text, 0, text.Length);
+            }
+            File.WriteAllText(Path.Combine(dir, "viejo.txt"), "1");
+            string catalog = Path.Combine(dir, "current.xml");
+            File.WriteAllText(catalog, "<updates><current><version>2.0.0.0</version><comments>Arreglos</comments><download url=\"" +
+                new Uri(zip).AbsoluteUri + "\"/><operations><unzip>update.zip</unzip><delete>viejo.txt</delete></operations></current></updates>");
+
+            using (AutoUpdater.FrmPrincipal form = new AutoUpdater.FrmPrincipal("1.0.0.0", "omnimud", dir, 0, new Uri(catalog).AbsoluteUri, null))
+            {
+                Call(form, "ProcessXmlCatalog");
+                Assert.Contains("Versión: 2.0.0.0.\n", form.Controls["TxtUPdate"].Text);
+                Assert.Contains("Tamaño: " + new FileInfo(zip).Length + " bytes.", form.Controls["TxtUPdate"].Text);
+                Call(form, "PerformXmlOperations");
+            }
+            Assert.Equal("versión 2", File.ReadAllText(Path.Combine(dir, "nuevo.txt")));
+            Assert.False(File.Exists(Path.Combine(dir, "viejo.txt")));
+            Directory.Delete(dir, true);
+        }
+    }
+}
