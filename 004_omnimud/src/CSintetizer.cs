@@ -87,8 +87,8 @@ public static class CSintetizer {
                     if (interrupt)
                         nvdaController_cancelSpeech();
                     // The text is passed as UTF-16 little-endian bytes, the wide-character form
-                    // the NVDA controller expects.
-                    nvdaController_speakText(Encoding.Unicode.GetBytes(text));
+                    // the NVDA controller expects, ending in a zero character.
+                    nvdaController_speakText(Encoding.Unicode.GetBytes(text + "\0"));
                 }
                 catch (Exception e)
                 {

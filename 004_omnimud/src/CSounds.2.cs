@@ -557,7 +557,7 @@ namespace omnimud
         {
             try
             {
-                string root = Path.GetFullPath(folder).TrimEnd('\\', '/') + "\\";
+                string root = Path.GetFullPath(folder).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
                 return Path.GetFullPath(fileName).StartsWith(root, StringComparison.OrdinalIgnoreCase);
             }
             catch (Exception)

@@ -1,7 +1,7 @@
 // Stand-in for a MUD server (telnet), for trying the client on 127.0.0.1.
 // Usage: MudServer.exe [puerto=4000] [minutos sin conexión antes de parar=10] [orden de salida=quit]
 // It greets and asks for the name, asks for the password between IAC WILL ECHO and IAC WONT ECHO
-// (the client sends both lines right after connecting), then echoes each line with "\e" turned
+// (the client sends both; both are printed, as is each later line), then echoes each line with "\e" turned
 // into ESC, so ANSI colours, !!SOUND(...) lines and chat lines can be tried. The quit command
 // closes the connection; "shutdown" also stops the server. Telnet commands received are skipped.
 using System;
@@ -59,7 +59,9 @@ namespace MudServer
             string name = ReadLine(s);
             if (name == null) return true;
             Send(s, (char)IAC + "" + (char)WILL + (char)ECHO + "Contraseña: ");
-            if (ReadLine(s) == null) return true;
+            string password = ReadLine(s);
+            if (password == null) return true;
+            Console.WriteLine("Entra " + name + " con la contraseña " + password);
             Send(s, (char)IAC + "" + (char)WONT + (char)ECHO + "\r\n¡Hola, " + name + "! Te devuelvo cada línea (\\e es ESC); '" + quit + "' para salir.\r\n");
             string line;
             while ((line = ReadLine(s)) != null)
