@@ -1,6 +1,9 @@
 using MundoMooRules;
 using Xunit;
 
+// Todas las pruebas comparten el registro de Mono, que CRegistro recorre entero: una a una.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace omnimud.Tests
 {
     public class MundoMooRuleTests

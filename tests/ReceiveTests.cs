@@ -18,30 +18,15 @@ namespace omnimud.Tests
     /// </summary>
     public class ReceiveTests : IDisposable
     {
-        readonly Process _server;
+        readonly MudStandIn _server;
         readonly FrmCliente _frm;
         readonly string _mudId, _dir;
 
         public ReceiveTests()
         {
-            string root = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(root, "stubs"))) root = Path.GetDirectoryName(root.TrimEnd('/', '\\'));
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-            string exe = Directory.GetFiles(Path.Combine(root, "stubs", "MudServer", "bin"), "MudServer.exe", SearchOption.AllDirectories)[0];
-            _server = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + port + " 1") { UseShellExecute = false, RedirectStandardOutput = true });
-            ManualResetEvent listening = new ManualResetEvent(false);
-            _server.OutputDataReceived += (s, e) => listening.Set();
-            _server.BeginOutputReadLine();
-            listening.WaitOne(20000);
-
-            // The test runner runs a shadow copy of omnimud.exe, away from the native stand-ins, and
-            // its StartupPath is the runner's, so the rule is handed to CProcessRules directly.
-            string exeDir = Path.GetDirectoryName(typeof(FrmCliente).Assembly.Location);
-            foreach (string so in Directory.GetFiles(Path.Combine(root, "004_omnimud", "bin"), "lib*.so", SearchOption.AllDirectories))
-                File.Copy(so, Path.Combine(exeDir, Path.GetFileName(so)), true);
+            _server = new MudStandIn();
+            // The runner's StartupPath is its own, away from ProcessRules, so the rule is handed to
+            // CProcessRules directly.
             typeof(CProcessRules).GetField("_rules", BindingFlags.NonPublic | BindingFlags.Static)
                 .SetValue(null, new List<IRule> { new MundoMooRules.MundoMooRule() });
             // A short silent WAV in the mud's sound folder.
@@ -55,7 +40,7 @@ namespace omnimud.Tests
             }
 
             string name = "pruebas" + Guid.NewGuid().ToString("N");
-            CRegistro.AddMud(name, "127.0.0.1", port, "", "quit", "Mundo-MOO", _dir);
+            CRegistro.AddMud(name, "127.0.0.1", _server.Port, "", "quit", "Mundo-MOO", _dir);
             _mudId = CRegistro.GetMudId(name);
             CRegistro.AddCharacter("pepe", "secreta", _mudId);
             string pj = CRegistro.GetCharacterId("pepe", _mudId);
@@ -66,14 +51,14 @@ namespace omnimud.Tests
             _frm = new FrmCliente(CRegistro.GetMud(_mudId), CRegistro.GetCharacter(pj));
             _frm.Show();
             _frm.Connect();
-            WaitFor(() => Box("TxtRecibido").Text.Contains("Hola, pepe"));
+            MudStandIn.WaitFor(() => Box("TxtRecibido").Text.Contains("Hola, pepe"));
         }
 
         public void Dispose()
         {
             _frm.Close();
             _frm.Dispose();
-            if (!_server.HasExited) _server.Kill();
+            _server.Dispose();
             CRegistro.DeleteMud(_mudId, true);
             Directory.Delete(_dir, true);
         }
@@ -81,16 +66,6 @@ namespace omnimud.Tests
         RichTextBox Box(string name)
         {
             return (RichTextBox)_frm.Controls.Find(name, true)[0];
-        }
-
-        static void WaitFor(Func<bool> done)
-        {
-            for (int i = 0; i < 500 && !done(); i++)
-            {
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-            Assert.True(done());
         }
 
         Color ColourOf(string word)
@@ -104,23 +79,23 @@ namespace omnimud.Tests
         public void TextIsColouredRuledAndTriggers()
         {
             _frm.ProcessInputCommand("\\e[31mrojo\\e[0m y negro");
-            WaitFor(() => Box("TxtRecibido").Text.Contains("rojo y negro"));
+            MudStandIn.WaitFor(() => Box("TxtRecibido").Text.Contains("rojo y negro"));
             Assert.Equal(Color.Red, ColourOf("rojo"));
             Assert.Equal(Color.Black, ColourOf("negro"));
 
             _frm.ProcessInputCommand("Pepe dice: hola");
-            WaitFor(() => Box("TxtMensajes").Text.Contains("Pepe dice: hola"));
+            MudStandIn.WaitFor(() => Box("TxtMensajes").Text.Contains("Pepe dice: hola"));
             Assert.DoesNotContain("negro", Box("TxtMensajes").Text);
 
             _frm.ProcessInputCommand("Juan te saluda");
-            WaitFor(() => Box("TxtRecibido").Text.Contains("devuelvo el saludo"));
+            MudStandIn.WaitFor(() => Box("TxtRecibido").Text.Contains("devuelvo el saludo"));
         }
 
         [Fact]
         public void SoundLinePlaysTheMudsSound()
         {
             _frm.ProcessInputCommand("!!SOUND(beep V=50)");
-            WaitFor(() => CSounds.SoundNames.Exists(n => n.EndsWith("beep.wav")));
+            MudStandIn.WaitFor(() => CSounds.SoundNames.Exists(n => n.EndsWith("beep.wav")));
             Assert.DoesNotContain("SOUND", Box("TxtRecibido").Text);
         }
     }

@@ -15,35 +15,48 @@ namespace omnimud.Tests
         static void Call(object o, string method) { o.GetType().GetMethod(method, Priv).Invoke(o, new object[] { o, EventArgs.Empty }); }
         static T Ctl<T>(Form f, string name) where T : Control { return (T)f.Controls.Find(name, true)[0]; }
 
-        // Runs with personal info stored, so FrmPrincipal's Load asks nothing, and puts back what was there.
-        static void WithPersonalInfo(Action test)
+        // Runs with the given personal info stored (none if null) and no don't-ask flag, then puts back what was there.
+        static void WithPersonalInfo(CPersonalInfo info, Action test)
         {
             CPersonalInfo old = CRegistro.GetPersonalInfo();
-            CRegistro.SetPersonalInfo(new CPersonalInfo("Prueba", "prueba@example.es", Guid.NewGuid().ToString()));
+            string flag = CRegistro.GetSetting("PersonalInfo", "DontAskMeAgain");
+            SetPersonalInfo(info, "");
             try { test(); }
-            finally
-            {
-                if (old != null) CRegistro.SetPersonalInfo(old);
-                else using (RegistryKey k = Registry.CurrentUser.OpenSubKey(CRegistro.REGPATH + "PersonalInfo", true))
-                    foreach (string v in new[] { "name", "email", "guid" }) k.DeleteValue(v, false);
-            }
+            finally { SetPersonalInfo(old, flag); }
         }
 
-        static string NewMud(string rule)
+        static void SetPersonalInfo(CPersonalInfo info, string flag)
+        {
+            using (RegistryKey k = Registry.CurrentUser.CreateSubKey(CRegistro.REGPATH + "PersonalInfo"))
+                foreach (string v in new[] { "name", "email", "guid", "DontAskMeAgain" }) k.DeleteValue(v, false);
+            if (info != null) CRegistro.SetPersonalInfo(info);
+            if (flag != "") CRegistro.SaveSetting("PersonalInfo", "DontAskMeAgain", flag);
+        }
+
+        static readonly CPersonalInfo Stored = new CPersonalInfo("Prueba", "prueba@example.es", Guid.NewGuid().ToString());
+
+        static string NewMud()
         {
             string name = "m" + Guid.NewGuid().ToString("N");
-            Assert.True(CRegistro.AddMud(name, "127.0.0.1", 4000, "", "", rule, ""));
+            Assert.True(CRegistro.AddMud(name, "127.0.0.1", 4000, "", "", "", ""));
             return CRegistro.GetMudId(name);
         }
 
         [Fact]
         public void LoadBuildsTheMenusWithoutAsking()
         {
-            WithPersonalInfo(() =>
+            WithPersonalInfo(Stored, () =>
             {
+                // Were the question asked, this closes the modal box so the test fails instead of hanging.
+                bool asked = false;
+                Timer guard = new Timer { Interval = 1000 };
+                guard.Tick += (s, e) => { asked = true; foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList()) f.Close(); };
+                guard.Start();
                 using (FrmPrincipal frm = new FrmPrincipal())
                 {
                     frm.Show();
+                    guard.Stop();
+                    Assert.False(asked);
                     Assert.Equal(new[] { "&Archivo", "&Herramientas", "Ay&uda" }, frm.Menu.MenuItems.Cast<MenuItem>().Select(m => m.Text));
                 }
             });
@@ -52,22 +65,30 @@ namespace omnimud.Tests
         [Fact]
         public void PersonalInfoIsSavedWithAGuidKeptAcrossEdits()
         {
-            WithPersonalInfo(() =>
+            WithPersonalInfo(null, () =>
             {
-                string guid = CRegistro.GetPersonalInfo().Guid;
-                FrmPersonalInfo frm = new FrmPersonalInfo();
-                Ctl<TextBox>(frm, "TxtNombre").Text = "Ana";
-                Ctl<TextBox>(frm, "TxtEmail").Text = "ana@example.es";
-                Call(frm, "BtnAceptar_Click");
-                CPersonalInfo info = CRegistro.GetPersonalInfo();
-                Assert.Equal(new[] { "Ana", "ana@example.es", guid }, new[] { info.Name, info.Email, info.Guid });
+                Func<string, CPersonalInfo> save = name =>
+                {
+                    FrmPersonalInfo frm = new FrmPersonalInfo();
+                    Ctl<TextBox>(frm, "TxtNombre").Text = name;
+                    Ctl<TextBox>(frm, "TxtEmail").Text = "ana@example.es";
+                    Call(frm, "BtnAceptar_Click");
+                    return CRegistro.GetPersonalInfo();
+                };
+                CPersonalInfo first = save("Ana");
+                Assert.True(Guid.TryParse(first.Guid, out _));
+                CPersonalInfo info = save("Ana María");
+                Assert.Equal(new[] { "Ana María", "ana@example.es", first.Guid }, new[] { info.Name, info.Email, info.Guid });
             });
         }
 
         [Fact]
         public void AddMudKeepsTheMundoMooRule()
         {
-            Assert.Contains("Mundo-MOO", CProcessRules.GetProcessRules().Select(r => r.Name));
+            // The loader scans <StartupPath>\ProcessRules, and under the test runner StartupPath is the
+            // runner's own folder, so the plug-in's rule is handed to CProcessRules as it would load it.
+            typeof(CProcessRules).GetField("_rules", BindingFlags.NonPublic | BindingFlags.Static)
+                .SetValue(null, new System.Collections.Generic.List<OmnimudCommonRules.IRule> { new MundoMooRules.MundoMooRule() });
             string name = "m" + Guid.NewGuid().ToString("N");
             using (FrmAddEditMud frm = new FrmAddEditMud())
             {
@@ -87,7 +108,7 @@ namespace omnimud.Tests
         [Fact]
         public void AddCharacterThenMarkItDefault()
         {
-            string mud = NewMud("");
+            string mud = NewMud();
             try
             {
                 Assert.True(CRegistro.AddCharacter("ana", "", mud));
@@ -98,6 +119,7 @@ namespace omnimud.Tests
                 Form add = list.OwnedForms.Single(f => f is FrmAddEditCharacter);
                 Ctl<TextBox>(add, "TxtNombre").Text = "Pepe";
                 Ctl<TextBox>(add, "TxtPassword").Text = "Secreto";
+                Ctl<CheckBox>(add, "ChkRecordar").Checked = true;
                 Ctl<ComboBox>(add, "CmbMuds").SelectedItem = CRegistro.GetMudName(mud);
                 Call(add, "BtnAceptar_Click");
 
@@ -116,13 +138,13 @@ namespace omnimud.Tests
         [Fact]
         public void ConnectMenuListsTheDefaultCharacters()
         {
-            string mud = NewMud("");
+            string mud = NewMud();
             try
             {
                 Assert.True(CRegistro.AddCharacter("pepe", "", mud));
                 string id = CRegistro.GetCharacterId("pepe", mud);
                 CRegistro.SetDefaultCharacter(mud, id);
-                WithPersonalInfo(() =>
+                WithPersonalInfo(Stored, () =>
                 {
                     using (FrmPrincipal frm = new FrmPrincipal())
                     {
@@ -130,6 +152,7 @@ namespace omnimud.Tests
                         Call(frm, "FrmPrincipal_Activated");
                         MenuItem item = ((ContextMenu)Get(frm, "MnuBtnConectar")).MenuItems.Cast<MenuItem>().Single(m => (string)m.Tag == id);
                         Assert.Equal("pepe (" + CRegistro.GetMudName(mud) + ")", item.Text);
+                        Assert.Contains(((MenuItem)Get(frm, "MnuHerramientasPredeterminado")).MenuItems.Cast<MenuItem>(), m => (string)m.Tag == id);
                     }
                 });
             }

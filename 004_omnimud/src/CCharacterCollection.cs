@@ -12,7 +12,6 @@ namespace omnimud
         public CCharacter this[int index]
         {
             get { return (CCharacter)List[index]; }
-            set { List[index] = value; }
         }
         public int Add(CCharacter ch)
         {

@@ -336,12 +336,13 @@ namespace omnimud {
          if(CRegistro.GetDefaultCharacter(c.Mud)==id)
             DeleteDefaultCharacter(c.Mud);
          CCharacterCollection col;
-         if((col=GetCharacters(c.Mud))!=null){
+         bool res=CRegistro.DeleteKey("characters",id);
+         if((col=GetCharacters(c.Mud))!=null && col.Count>0){
             if(col.Count==1 || CRegistro.GetDefaultCharacter(c.Mud)==null){
                CRegistro.SetDefaultCharacter(c.Mud,col[0].ID);               
             }
          }
-         return CRegistro.DeleteKey("characters",id);
+         return res;
       }
       public static bool DeleteCharacter(string name,string idmud){ 
          return DeleteCharacter(CRegistro.GetCharacterId(name,idmud));

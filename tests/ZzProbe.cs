@@ -1,1 +1,0 @@
-namespace omnimud.Tests { public class ZzProbe { [Xunit.Fact] public void P() { Xunit.Assert.Equal("x", System.Windows.Forms.Application.StartupPath + "|" + System.AppDomain.CurrentDomain.BaseDirectory); } } }
