@@ -6,6 +6,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using OmnimudCommonRules;
@@ -89,6 +90,18 @@ namespace omnimud.Tests
 
             _frm.ProcessInputCommand("Juan te saluda");
             MudStandIn.WaitFor(() => Box("TxtRecibido").Text.Contains("devuelvo el saludo"));
+        }
+
+        [Fact]
+        public void EchoNegotiationMasksThePassword()
+        {
+            // The bytes as CClient decodes them: IAC WILL ECHO, then IAC WONT ECHO.
+            TextBox enviar = (TextBox)_frm.Controls.Find("TxtEnviar", true)[0];
+            _frm.cliente_dataReceived(null, Encoding.Default.GetString(new byte[] { 255, 251, 1 }) + "Clave: ", 10);
+            Assert.Equal('*', enviar.PasswordChar);
+            Assert.EndsWith("Clave: ", Box("TxtRecibido").Text);
+            _frm.cliente_dataReceived(null, Encoding.Default.GetString(new byte[] { 255, 252, 1 }), 3);
+            Assert.Equal('\0', enviar.PasswordChar);
         }
 
         [Fact]
