@@ -21,15 +21,22 @@ namespace omnimud.Tests
 
         public MudStandIn()
         {
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            Port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
+            Port = FreePort();
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MudServer.exe");
             _server = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + Port + " 1") { UseShellExecute = false, RedirectStandardOutput = true });
             _server.OutputDataReceived += (s, e) => { lock (_out) if (e.Data != null) _out.Add(e.Data); };
             _server.BeginOutputReadLine();
             WaitFor(() => Lines().Count > 0);
+        }
+
+        /// <summary>A loopback port that nothing listens on now.</summary>
+        public static int FreePort()
+        {
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            return port;
         }
 
         public List<string> Lines() { lock (_out) return new List<string>(_out); }

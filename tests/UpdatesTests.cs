@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -49,10 +48,7 @@ namespace omnimud.Tests
         public void ReportServiceNumbersABug()
         {
             string file = Path.Combine(NewDir(), "reports.txt");
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
+            int port = MudStandIn.FreePort();
             Process service = Process.Start(new ProcessStartInfo(Beside("ReportService.exe"), port + " \"" + file + "\" 60")
                 { UseShellExecute = false, RedirectStandardOutput = true });
             try

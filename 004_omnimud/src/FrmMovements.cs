@@ -131,20 +131,6 @@ namespace omnimud
 			l.Text = text;
 			return l;
 		}
-		private Button NewButton(string name, string text, string accessible, int x, int tab, EventHandler click)
-		{
-			Button b = new Button();
-			b.AccessibleName = b.AccessibleDescription = accessible;
-			b.AutoSize = true;
-			b.Location = new Point(x, 244);
-			b.Name = name;
-			b.Size = new Size(115, 23);
-			b.TabIndex = tab;
-			b.Text = text;
-			b.UseVisualStyleBackColor = true;
-			b.Click += click;
-			return b;
-		}
 		private void InitializeComponent()
 		{
 			this.LblMovimientos = NewLabel("LblMovimientos", "&Movimientos:", "Movimientos:", 16, 0);
@@ -153,9 +139,9 @@ namespace omnimud
 			this.CmbTecla = new ComboBox();
 			this.LblDireccion = NewLabel("LblDireccion", "&Dirección:", "Dirección:", 208, 4);
 			this.TxtDireccion = new TextBox();
-			this.BtnGuardar = NewButton("BtnGuardar", "&Guardar", "Guardar", 110, 6, this.BtnGuardar_Click);
-			this.BtnQuitar = NewButton("BtnQuitar", "&Quitar", "Quitar", 235, 7, this.BtnQuitar_Click);
-			this.BtnCerrar = NewButton("BtnCerrar", "&Cerrar", "Cerrar", 360, 8, this.BtnCerrar_Click);
+			this.BtnGuardar = FrmTriggers.NewButton("BtnGuardar", "&Guardar", "Guardar", 110, 244, 6, this.BtnGuardar_Click);
+			this.BtnQuitar = FrmTriggers.NewButton("BtnQuitar", "&Quitar", "Quitar", 235, 244, 7, this.BtnQuitar_Click);
+			this.BtnCerrar = FrmTriggers.NewButton("BtnCerrar", "&Cerrar", "Cerrar", 360, 244, 8, this.BtnCerrar_Click);
 			this.SuspendLayout();
 
 			this.LstMovimientos.AccessibleName = this.LstMovimientos.AccessibleDescription = "Movimientos:";

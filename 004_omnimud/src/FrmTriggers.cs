@@ -149,7 +149,10 @@ namespace omnimud
 			if (!IsDisposed && !Disposing)
 				this.Dispose(true);
 		}
-		private Button NewButton(string name, string text, string accessible, int x, int y, int tab, EventHandler click)
+		/// <summary>
+		/// Un botón de las listas (también las de FrmMovements), con su nombre accesible.
+		/// </summary>
+		internal static Button NewButton(string name, string text, string accessible, int x, int y, int tab, EventHandler click)
 		{
 			Button b = new Button();
 			b.AccessibleName = b.AccessibleDescription = accessible;
