@@ -30,15 +30,16 @@ namespace omnimud.Tests
             // CProcessRules directly.
             typeof(CProcessRules).GetField("_rules", BindingFlags.NonPublic | BindingFlags.Static)
                 .SetValue(null, new List<IRule> { new MundoMooRules.MundoMooRule() });
-            // A short silent WAV in the mud's sound folder.
+            // Two silent WAVs of 8 s in the mud's sound folder.
             _dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(_dir);
-            using (BinaryWriter w = new BinaryWriter(File.Create(Path.Combine(_dir, "beep.wav"))))
-            {
-                w.Write("RIFF".ToCharArray()); w.Write(36 + 800); w.Write("WAVEfmt ".ToCharArray()); w.Write(16);
-                w.Write((short)1); w.Write((short)1); w.Write(8000); w.Write(8000); w.Write((short)1); w.Write((short)8);
-                w.Write("data".ToCharArray()); w.Write(800); w.Write(new byte[800]);
-            }
+            foreach (string wav in new[] { "beep", "musica" })
+                using (BinaryWriter w = new BinaryWriter(File.Create(Path.Combine(_dir, wav + ".wav"))))
+                {
+                    w.Write("RIFF".ToCharArray()); w.Write(36 + 800); w.Write("WAVEfmt ".ToCharArray()); w.Write(16);
+                    w.Write((short)1); w.Write((short)1); w.Write(100); w.Write(100); w.Write((short)1); w.Write((short)8);
+                    w.Write("data".ToCharArray()); w.Write(800); w.Write(new byte[800]);
+                }
 
             string name = "pruebas" + Guid.NewGuid().ToString("N");
             CRegistro.AddMud(name, "127.0.0.1", _server.Port, "", "quit", "Mundo-MOO", _dir);
@@ -110,6 +111,16 @@ namespace omnimud.Tests
             _frm.ProcessInputCommand("!!SOUND(beep V=50)");
             MudStandIn.WaitFor(() => CSounds.SoundNames.Exists(n => n.EndsWith("beep.wav")));
             Assert.DoesNotContain("SOUND", Box("TxtRecibido").Text);
+        }
+
+        [Fact]
+        public void HigherPrioritySoundStopsTheLowerOne()
+        {
+            _frm.ProcessInputCommand("!!SOUND(musica.wav P=10)");
+            MudStandIn.WaitFor(() => CSounds.TblSoundPriority.ContainsValue(10));
+            _frm.ProcessInputCommand("!!SOUND(beep.wav P=90)");
+            MudStandIn.WaitFor(() => CSounds.TblSoundPriority.Count == 1 && CSounds.TblSoundPriority.ContainsValue(90));
+            Assert.False(_frm.IsDisposed);
         }
     }
 }

@@ -1,8 +1,9 @@
 // Stand-in for the IrrKlang .NET sound engine (ISoundEngine, ISound, ISoundStopEventReceiver,
 // StopEventCause, StreamMode), written from what CSounds and SoundStopEventReceiver call.
 // It plays nothing: it opens the file, takes a WAV's length from its header (other formats are
-// estimated at 128 kbit/s), keeps the position from elapsed time, tells the stop receiver when a
-// sound ends or is stopped, and prints one line per sound started and stopped.
+// estimated at 128 kbit/s), keeps the position from elapsed time and prints one line per sound
+// started and stopped. Like the engine, it tells the stop receiver of every stop, asked for or at
+// the end of the sound, from its own timer thread once the caller's call has returned.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -11,7 +12,7 @@ using System.Threading;
 
 namespace IrrKlang
 {
-    public enum StreamMode { AutoDetect, Streaming, NoStreaming }
+    public enum StreamMode { Streaming, NoStreaming }
 
     public enum StopEventCause { Finished, StoppedByUser, SourceRemoved }
 
@@ -39,7 +40,6 @@ namespace IrrKlang
             }
             ISound snd = new ISound(this, soundFilename, length, playLooped);
             lock (_sounds) _sounds.Add(snd);
-            Console.WriteLine("[sonido] empieza: " + soundFilename + " (" + length + " ms" + (playLooped ? ", en bucle" : "") + ")");
             if (!startPaused) snd.Paused = false;
             return snd;
         }
@@ -96,6 +96,8 @@ namespace IrrKlang
         readonly bool _looped;
         ISoundStopEventReceiver _receiver;
         volatile bool _finished;
+        bool _started;
+        StopEventCause _cause;
 
         internal readonly string Name;
 
@@ -105,7 +107,7 @@ namespace IrrKlang
             Name = name;
             PlayLength = length;
             _looped = looped;
-            _timer = new Timer(o => End(StopEventCause.Finished));
+            _timer = new Timer(Tick);
         }
 
         public float Volume { get; set; } = 1f;
@@ -139,6 +141,9 @@ namespace IrrKlang
                     }
                     else
                     {
+                        if (!_started)
+                            Console.WriteLine("[sonido] empieza: " + Name + " (" + PlayLength + " ms, volumen " + Volume + (_looped ? ", en bucle" : "") + ")");
+                        _started = true;
                         _clock.Start();
                         if (!_looped)
                             _timer.Change(Math.Max(0, PlayLength - _clock.ElapsedMilliseconds), Timeout.Infinite);
@@ -157,6 +162,7 @@ namespace IrrKlang
             End(StopEventCause.StoppedByUser);
         }
 
+        /// <summary>The sound stops now; the timer reports it a moment later.</summary>
         internal void End(StopEventCause cause)
         {
             lock (_clock)
@@ -164,11 +170,23 @@ namespace IrrKlang
                 if (_finished) return;
                 _finished = true;
                 _clock.Stop();
-                _timer.Dispose();
+                _cause = cause;
+                _timer.Change(10, Timeout.Infinite);
             }
             _engine.Forget(this);
-            Console.WriteLine("[sonido] termina: " + Name + " (" + cause + ", " + PlayPosition + " ms)");
-            if (_receiver != null) _receiver.OnSoundStopped(this, cause, null);
+        }
+
+        /// <summary>On the timer thread: the end of the sound, or the report of a stop.</summary>
+        void Tick(object state)
+        {
+            if (!_finished)
+            {
+                End(StopEventCause.Finished);
+                return;
+            }
+            _timer.Dispose();
+            Console.WriteLine("[sonido] termina: " + Name + " (" + _cause + ", " + PlayPosition + " ms)");
+            if (_receiver != null) _receiver.OnSoundStopped(this, _cause, null);
         }
     }
 }

@@ -9,10 +9,3 @@ int JFWSayString(const char *text, int interrupt)
     fflush(stdout);
     return 1;
 }
-
-int JFWRunScript(const char *script)
-{
-    printf("[JAWS] ejecuta el script: %s\n", script ? script : "");
-    fflush(stdout);
-    return 1;
-}
