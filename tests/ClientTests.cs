@@ -104,8 +104,10 @@ namespace omnimud.Tests
             Assert.Equal("cuatro", box.Text);
             Key(Keys.Return);
             Expect("mirar", "mirar", "uno", "dos", "tres", "tres", "cuatro", "cuatro");
+            Key(Keys.Up);
+            Assert.Equal("cuatro", box.Text); // the newest again after a recalled command
             for (int i = 0; i < 5; i++) Key(Keys.Up);
-            Assert.NotEqual("mirar", box.Text); // beyond NumberOfLastCommands
+            Assert.Equal("2#tres", box.Text); // NumberOfLastCommands is 2
         }
 
         [Fact]
@@ -122,6 +124,8 @@ namespace omnimud.Tests
         [Fact]
         public void TypedAliasesExpandTheFirstWord()
         {
+            _frm.ProcessInputCommand("calias ojo");
+            Assert.Contains("El alias ojo no está almacenado.", Ctl<RichTextBox>("TxtRecibido").Text);
             _frm.ProcessInputCommand("calias ojo mirar");
             Assert.Equal("mirar", CRegistro.GetAlias(_pj, "ojo").Action);
             _frm.ProcessInputCommand("ojo al cielo");
@@ -146,6 +150,27 @@ namespace omnimud.Tests
             _frm.ProcessInputCommand("_camino");
             _frm.ProcessInputCommand("_camino -r");
             Expect("n", "n", "este", "norte", "norte", "este", "oeste", "sur", "sur");
+        }
+
+        [Fact]
+        public void FindRemembersTheQueryOfTheReceivedText()
+        {
+            string shown = null;
+            Action<string> find = query => MudStandIn.WithModals(
+                () => _frm.GetType().GetMethod("MnuEdicionBuscar_Click", Priv).Invoke(_frm, new object[] { _frm, EventArgs.Empty }),
+                m =>
+                {
+                    FrmFindTextBox box = m as FrmFindTextBox;
+                    if (box == null) { m.Close(); return; }
+                    shown = box.TxtBuscar.Text;
+                    box.TxtBuscar.Text = query;
+                    box.DialogResult = DialogResult.OK;
+                });
+            Ctl<RichTextBox>("TxtRecibido").Focus();
+            find("Hola");
+            Ctl<RichTextBox>("TxtRecibido").Focus();
+            find("Hola");
+            Assert.Equal("Hola", shown);
         }
 
         [Fact]

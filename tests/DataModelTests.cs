@@ -182,10 +182,13 @@ namespace omnimud.Tests
             try
             {
                 FillCharacter(mud);
+                Assert.True(CRegistro.SetDefaultCharacter(mud, NewCharacter(mud, "bea", "")));
                 CRegistro.GetMud(mud).WriteToXmlFile(file, true);
                 Assert.True(CRegistro.DeleteMud(mud, true));
                 CMud.AddMudFromXmlFile(file);
                 CheckImported(name);
+                mud = CRegistro.GetMudId(name);
+                Assert.Equal(CRegistro.GetCharacterId("bea", mud), CRegistro.GetDefaultCharacter(mud));
             }
             finally
             {

@@ -37,7 +37,11 @@ namespace omnimud.Tests
                 Ctl<TextBox>(frm, "TxtProxyPuerto").Text = "8080";
                 Ctl<CheckBox>(frm, "ChkConcatenar").Checked = true;
                 Ctl<TextBox>(frm, "TxtConcatenar").Text = "+";
-                Assert.True((bool)Call(frm, "Guardar"));
+                Ctl<CheckBox>(frm, "ChkRepetir").Checked = true;
+                Ctl<TextBox>(frm, "TxtRepetir").Text = "+";
+                bool saved = false;
+                MudStandIn.WithModals(() => saved = (bool)Call(frm, "Guardar"));
+                Assert.True(saved);
 
                 COptions o = CRegistro.GetMudOption(id);
                 Assert.False(o.EnableSounds);

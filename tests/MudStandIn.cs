@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -55,6 +56,16 @@ namespace omnimud.Tests
                 Thread.Sleep(20);
             }
             Assert.True(done());
+        }
+
+        /// <summary>Runs test while a timer hands each modal window it opens to answer, which closes it by default.</summary>
+        public static void WithModals(Action test, Action<Form> answer = null)
+        {
+            System.Windows.Forms.Timer guard = new System.Windows.Forms.Timer { Interval = 300 };
+            guard.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList()) (answer ?? (m => m.Close()))(f); };
+            guard.Start();
+            try { test(); }
+            finally { guard.Dispose(); }
         }
     }
 }

@@ -47,7 +47,7 @@ namespace omnimud.Tests
             CRegistro.AddCharacter("pepe", "secreta", _mudId);
             string pj = CRegistro.GetCharacterId("pepe", _mudId);
             CRegistro.SetCharacterOptions(new COptions { ConfirmBeforeExiting = false, TrySaveBeforeExiting = false,
-                ScreenReader = COptions.ScreenReaders.None, PlaySoundsOutOfWindow = true }, pj);
+                ScreenReader = COptions.ScreenReaders.WindowEyes, PlaySoundsOutOfWindow = true, DownloadSoundsFromWeb = true }, pj);
             CRegistro.AddTrigger(new CTrigger("saludo", "te saluda", "devuelvo el saludo", null, CTrigger.TriggerAction.SendCommand, null), pj);
 
             _frm = new FrmCliente(CRegistro.GetMud(_mudId), CRegistro.GetCharacter(pj));
@@ -70,6 +70,17 @@ namespace omnimud.Tests
             return (RichTextBox)_frm.Controls.Find(name, true)[0];
         }
 
+        /// <summary>What the stand-ins say (Window-Eyes among them) while action runs.</summary>
+        static string Spoken(Action action)
+        {
+            TextWriter old = Console.Out;
+            StringWriter said = new StringWriter();
+            Console.SetOut(said);
+            try { action(); }
+            finally { Console.SetOut(old); }
+            return said.ToString();
+        }
+
         Color ColourOf(string word)
         {
             RichTextBox box = Box("TxtRecibido");
@@ -88,6 +99,9 @@ namespace omnimud.Tests
             _frm.ProcessInputCommand("Pepe dice: hola");
             MudStandIn.WaitFor(() => Box("TxtMensajes").Text.Contains("Pepe dice: hola"));
             Assert.DoesNotContain("negro", Box("TxtMensajes").Text);
+            string said = Spoken(() => _frm.GetType().GetMethod("FrmCliente_KeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(_frm, new object[] { _frm, new KeyEventArgs(Keys.Control | Keys.D1) }));
+            Assert.Contains("1: Pepe dice: hola", said);
 
             _frm.ProcessInputCommand("Juan te saluda");
             MudStandIn.WaitFor(() => Box("TxtRecibido").Text.Contains("devuelvo el saludo"));
@@ -111,6 +125,26 @@ namespace omnimud.Tests
             _frm.ProcessInputCommand("!!SOUND(beep V=50)");
             MudStandIn.WaitFor(() => CSounds.SoundNames.Exists(n => n.EndsWith("beep.wav")));
             Assert.DoesNotContain("SOUND", Box("TxtRecibido").Text);
+        }
+
+        [Fact]
+        public void AutoDetectFindsWindowEyes()
+        {
+            string exe = Path.Combine(_dir, "wineyes");
+            File.Copy("/bin/sleep", exe);
+            Process wineyes = Process.Start(exe, "30");
+            try { Assert.Contains("[Window-Eyes] dice: hola", Spoken(() => CSintetizer.SayText("hola", false, COptions.ScreenReaders.AutoDetect))); }
+            finally { wineyes.Kill(); }
+        }
+
+        [Fact]
+        public void MissingSoundIsDownloadedIntoItsTypeFolderAndPlayed()
+        {
+            Directory.CreateDirectory(Path.Combine(_dir, "web", "fx"));
+            File.Copy(Path.Combine(_dir, "beep.wav"), Path.Combine(_dir, "web", "fx", "x.wav"));
+            _frm.ProcessInputCommand("!!SOUND(x.wav T=fx U=" + new Uri(Path.Combine(_dir, "web")).AbsoluteUri + "/)");
+            MudStandIn.WaitFor(() => CSounds.SoundNames.Exists(n => n.EndsWith("\\fx\\x.wav")));
+            Assert.True(File.Exists(Path.Combine(_dir, "fx", "x.wav")));
         }
 
         [Fact]

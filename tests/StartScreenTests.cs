@@ -49,13 +49,9 @@ namespace omnimud.Tests
             {
                 // Were the question asked, this closes the modal box so the test fails instead of hanging.
                 bool asked = false;
-                Timer guard = new Timer { Interval = 1000 };
-                guard.Tick += (s, e) => { asked = true; foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList()) f.Close(); };
-                guard.Start();
                 using (FrmPrincipal frm = new FrmPrincipal())
                 {
-                    frm.Show();
-                    guard.Stop();
+                    MudStandIn.WithModals(frm.Show, m => { asked = true; m.Close(); });
                     Assert.False(asked);
                     Assert.Equal(new[] { "&Archivo", "&Herramientas", "Ay&uda" }, frm.Menu.MenuItems.Cast<MenuItem>().Select(m => m.Text));
                 }
@@ -108,11 +104,13 @@ namespace omnimud.Tests
         [Fact]
         public void AddCharacterThenMarkItDefault()
         {
-            string mud = NewMud();
+            string mud = NewMud(), other = NewMud();
             try
             {
                 Assert.True(CRegistro.AddCharacter("ana", "", mud));
                 CRegistro.SetDefaultCharacter(mud, CRegistro.GetCharacterId("ana", mud));
+                Assert.True(CRegistro.AddCharacter("bea", "", other));
+                string bea = CRegistro.GetCharacterId("bea", other);
                 FrmCharacters list = new FrmCharacters();
                 list.Show();
                 Call(list, "BtnAgregar_Click");
@@ -127,12 +125,29 @@ namespace omnimud.Tests
                 Assert.Equal("Secreto", CRegistro.GetCharacter(id).Password);
                 Assert.NotEqual("Secreto", CRegistro.GetSetting("characters\\" + id, "password"));
                 TreeView tree = (TreeView)Get(list, "ListCharacters");
-                tree.SelectedNode = tree.Nodes.Cast<TreeNode>().SelectMany(n => n.Nodes.Cast<TreeNode>()).Single(n => (string)n.Tag == id);
-                Call(list, "BtnPredeterminado_Click");
-                Assert.Equal(id, CRegistro.GetDefaultCharacter(mud));
+                Action<string, string> mark = (pj, button) =>
+                {
+                    tree.SelectedNode = tree.Nodes.Cast<TreeNode>().SelectMany(n => n.Nodes.Cast<TreeNode>()).Single(n => (string)n.Tag == pj);
+                    Call(list, button);
+                };
+                // A mud with no default first, then one whose default changes.
+                mark(bea, "BtnPredeterminado_Click");
+                mark(id, "BtnPredeterminado_Click");
+                Assert.Equal(new[] { bea, id }, new[] { CRegistro.GetDefaultCharacter(other), CRegistro.GetDefaultCharacter(mud) });
+
+                // Edited with Recordar unticked, the password is no longer kept.
+                mark(id, "BtnEditar_Click");
+                Form edit = list.OwnedForms.Last(f => f is FrmAddEditCharacter);
+                Ctl<CheckBox>(edit, "ChkRecordar").Checked = false;
+                Call(edit, "BtnAceptar_Click");
+                Assert.Equal("", CRegistro.GetSetting("characters\\" + id, "password"));
                 list.Close();
             }
-            finally { CRegistro.DeleteMud(mud); }
+            finally
+            {
+                CRegistro.DeleteMud(mud);
+                CRegistro.DeleteMud(other);
+            }
         }
 
         [Fact]

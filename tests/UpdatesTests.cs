@@ -66,16 +66,11 @@ namespace omnimud.Tests
             }
         }
 
-        static void Call(object form, string method)
-        {
-            form.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, null);
-        }
-
         [Fact]
         public void AutoUpdaterShowsANewerCatalogAndRunsItsOperations()
         {
             string dir = NewDir();
-            string zip = Path.Combine(dir, "update.zip");
+            string zip = Path.Combine(dir, "paquete.zip");
             using (ZipOutputStream z = new ZipOutputStream(File.Create(zip)))
             {
                 byte[] text = Encoding.UTF8.GetBytes("versión 2");
@@ -87,13 +82,18 @@ namespace omnimud.Tests
             File.WriteAllText(catalog, "<updates><current><version>2.0.0.0</version><comments>Arreglos</comments><download url=\"" +
                 new Uri(zip).AbsoluteUri + "\"/><operations><unzip>update.zip</unzip><delete>viejo.txt</delete></operations></current></updates>");
 
-            using (AutoUpdater.FrmPrincipal form = new AutoUpdater.FrmPrincipal("1.0.0.0", "omnimud", dir, 0, new Uri(catalog).AbsoluteUri, null))
+            // No <msgsuccess>: the plain success box is closed, and so is the window after it.
+            AutoUpdater.FrmPrincipal form = new AutoUpdater.FrmPrincipal("1.0.0.0", "omnimud", dir, 0, new Uri(catalog).AbsoluteUri, null);
+            MudStandIn.WithModals(() =>
             {
-                Call(form, "ProcessXmlCatalog");
+                form.Show();
+                MudStandIn.WaitFor(() => form.Controls["TxtUPdate"].Text.Contains("Tamaño: "));
                 Assert.Contains("Versión: 2.0.0.0.\n", form.Controls["TxtUPdate"].Text);
                 Assert.Contains("Tamaño: " + new FileInfo(zip).Length + " bytes.", form.Controls["TxtUPdate"].Text);
-                Call(form, "PerformXmlOperations");
-            }
+                form.GetType().GetMethod("BtnContinuar_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form, EventArgs.Empty });
+                MudStandIn.WaitFor(() => form.IsDisposed);
+            });
+            Assert.False(File.Exists(Path.Combine(dir, "update.xml")) || File.Exists(Path.Combine(dir, "update.zip")));
             Assert.Equal("versión 2", File.ReadAllText(Path.Combine(dir, "nuevo.txt")));
             Assert.False(File.Exists(Path.Combine(dir, "viejo.txt")));
             Directory.Delete(dir, true);

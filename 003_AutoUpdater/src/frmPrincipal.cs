@@ -679,8 +679,8 @@ namespace AutoUpdater
                     c_title = (close_node.Attributes["title"] == null) ? "¡Enhorabuena!" : close_node.Attributes["title"].Value;
                     c_text = (close_node.Attributes["text"] == null) ? "¡Actualización finalizada!" : close_node.Attributes["text"].Value;
                     MessageBox.Show(c_text, c_title, MessageBoxButtons.OK, MessageBoxIcon.Information);
-                    u_state = UpdateState.Finished;
                 }
+                u_state = UpdateState.Finished;
                 this.Close();
             }
         }

@@ -267,8 +267,18 @@ namespace omnimud
 					// Agregamos la respuesta a la cadena
 					auxsb.Append(response);
 					BytesRead += numberOfBytesRead;
+
+					// Disconnect may have closed the stream meanwhile: the thread ends as when Read fails.
+					try
+					{
+						if (!stream.DataAvailable) break;
+					}
+					catch (Exception)
+					{
+						return;
+					}
 				} 
-				while (stream != null && stream.DataAvailable);
+				while (stream != null);
 
 				// El servidor termino la comunicación
 				if (numberOfBytesRead == 0) 

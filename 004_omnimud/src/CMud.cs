@@ -277,6 +277,7 @@ namespace omnimud
             //primero el nuevo mud...
             if (CRegistro.AddMud(new_mud.Name, new_mud.Host, new_mud.Port, new_mud.SaveCommand, new_mud.QuitCommand, new_mud.ProcessRule, new_mud.SoundDirectory) == false)
                 throw new Exception("Error al guardar el nuevo mud");
+            string pj_defecto = new_mud.DefaultCharacter;
             //Obtenemos su identificador...
             new_mud = CRegistro.GetMud(CRegistro.GetMudId(new_mud.Name));
             if (new_mud == null)
@@ -293,6 +294,9 @@ namespace omnimud
             //Ahora los personajes...
             if ((nodo_chars != null) && (nodo_chars.HasChildNodes != false))
                 CCharacterCollection.AddCharactersFromXml(nodo_chars);
+            //...y su personaje predeterminado, ya entre ellos
+            if (!String.IsNullOrEmpty(pj_defecto))
+                CRegistro.SetDefaultCharacter(new_mud.ID, CRegistro.GetCharacterId(pj_defecto, new_mud.ID));
             //Por último retornamos los datos del nuevo mud
             return new_mud;
         }

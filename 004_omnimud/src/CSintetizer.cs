@@ -112,7 +112,7 @@ public static class CSintetizer {
                     }
                     else
                     {
-                        pArr = Process.GetProcessesByName("wineyes.exe");
+                        pArr = Process.GetProcessesByName("wineyes");
                         if (pArr.Length > 0)
                         {
                             SayText(text, interrupt, COptions.ScreenReaders.WindowEyes);

@@ -450,9 +450,9 @@ namespace omnimud
                 catch (Exception){}
                 return;
             }
-            // url and opciones are null, so if the file still cannot be played this call cannot
-            // start another download.
-            PlaySound(wc.SoundType, wc.SoundPath, wc.Name, wc.Volume, wc.Loop, wc.Priority, wc.Contin, wc.Type, null, null);
+            // wc.Name already starts with the type's folder, so no type is passed. url and opciones
+            // are null, so if the file still cannot be played this call cannot start another download.
+            PlaySound(wc.SoundType, wc.SoundPath, wc.Name, wc.Volume, wc.Loop, wc.Priority, wc.Contin, null, null, null);
         }
 
         /// <summary>

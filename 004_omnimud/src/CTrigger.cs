@@ -333,7 +333,7 @@ End Namespace
         }
         /// <summary>
         /// Compiles the trigger code to CharacterID_TriggerGuid.dll in the user trigger folder.
-        /// Returns false with one message line per compiler entry when anything is reported.
+        /// Returns false with one message line per compiler error when there is any; warnings do not count.
         /// </summary>
         public static bool CompileCode(string CharacterID, string TriggerGuid, string code, TriggerAction type, out string errores)
         {
@@ -374,19 +374,20 @@ End Namespace
                 Microsoft.VisualBasic.VBCodeProvider cp = new Microsoft.VisualBasic.VBCodeProvider();
                 rslts = cp.CompileAssemblyFromSource(prms, new string[] { BaseCodeVB.Replace("@@USER_CODE@@", "\n" + code + "\n") });
             }
-            if (rslts.Errors.Count > 0)
+            if (rslts.Errors.HasErrors)
             {
                 int base_line;
                 base_line = type == TriggerAction.Sharp ? 14 : 13;
                 errores = string.Empty;
                 foreach (System.CodeDom.Compiler.CompilerError error in rslts.Errors)
                 {
+                    if (error.IsWarning) continue;
                     errores += "Línea " + Convert.ToString(error.Line - base_line) + ". Columna " + error.Column.ToString() + ". Error: " + error.ErrorText+".\n";
                 }
             }
             else
                 errores = string.Empty;
-            return (rslts.Errors.Count == 0);
+            return (!rslts.Errors.HasErrors);
         }
         /// <summary>
         /// Loops until the guid is not already used by a trigger of this character.

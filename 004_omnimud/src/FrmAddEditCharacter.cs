@@ -164,7 +164,7 @@ namespace omnimud
                 // The writes short-circuit. If one fails, the later ones are not attempted and the
                 // earlier ones remain written.
                 if ((!CRegistro.SetCharacterValue(personaje.ID, "name", TxtNombre.Text)) ||
-                    (!CRegistro.SetCharacterValue(personaje.ID, "password", CEncriptar.CryptString(TxtPassword.Text))) ||
+                    (!CRegistro.SetCharacterValue(personaje.ID, "password", ((ChkRecordar.Checked) ? CEncriptar.CryptString(TxtPassword.Text) : ""))) ||
                     (!CRegistro.SetCharacterValue(personaje.ID, "mud", mud.ID)))
                 {
                     MessageBox.Show("Error al actualizar los valores del personaje.\n", "¡error!", MessageBoxButtons.OK, MessageBoxIcon.Stop);

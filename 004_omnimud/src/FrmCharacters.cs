@@ -304,13 +304,14 @@ namespace omnimud
                     }
             // Updates the cached list of default IDs in place so AfterSelect sees the change
             // without reading the registry again. If this mud already had a default, its ID is
-            // swapped for the new one.
+            // swapped for the new one; otherwise the new one is added.
             if ((DefaultCharacters.Length != 0) && (!String.IsNullOrEmpty(artaux)))
                 DefaultCharacters[Array.IndexOf<string>(DefaultCharacters, artaux)] = n.Tag.ToString();
-            else if (DefaultCharacters.Length != 0)
-                DefaultCharacters[DefaultCharacters.Length - 1] = n.Tag.ToString();
             else
-                DefaultCharacters = new string[] { n.Tag.ToString() };
+            {
+                Array.Resize(ref DefaultCharacters, DefaultCharacters.Length + 1);
+                DefaultCharacters[DefaultCharacters.Length - 1] = n.Tag.ToString();
+            }
             // Saves the new default after the tree and cache are updated. The suffix and disabled
             // button then match what AfterSelect would show.
             CRegistro.SetDefaultCharacter(m.Tag.ToString(), n.Tag.ToString());

@@ -864,7 +864,7 @@ namespace omnimud
             // si se hace la búsqueda, guardo las opciones
             if (frm.ShowDialog() == DialogResult.OK)
             {
-                if (TxtRecibido.ContainsFocus)
+                if (txt == TxtRecibido)
                 {
                     FndTxtRecibidos = frm.TxtBuscar.Text;
                     FndOptionsRecibidos = RichTextBoxFinds.None;
@@ -1159,10 +1159,10 @@ namespace omnimud
                         int NumTmp;
                         string str = "";
 
-                        if ((e.KeyValue >= 48) && (e.KeyValue <= 57))
-                            NumTmp = e.KeyValue - 48;
+                        if ((e.KeyCode >= Keys.D0) && (e.KeyCode <= Keys.D9))
+                            NumTmp = e.KeyCode - Keys.D0;
                         else
-                            NumTmp = e.KeyValue - 96; // el keypad empieza a partir del 96
+                            NumTmp = e.KeyCode - Keys.NumPad0; // el keypad empieza a partir del 96
 
                         // si han pasado menos de 400 ms desde la última vez, quiere decir que quiere hacer
                         // 1, 2, 3..., hasta 9.
@@ -1465,6 +1465,7 @@ namespace omnimud
                         ProcessInputCommand(historico[posCursorUltimos]);
                         ultimo = historico[posCursorUltimos];
                         TxtEnviar.Clear();
+                        posCursorUltimos = -1;
                         return;
                     }
 
@@ -1477,7 +1478,7 @@ namespace omnimud
                     else
                     {
                         // primero almacenamos en el historial
-                        if (historico.Count > _options.NumberOfLastCommands)
+                        if (historico.Count >= _options.NumberOfLastCommands)
                         {
                             historico.RemoveAt(0);
                         }
@@ -2940,7 +2941,7 @@ namespace omnimud
                         cliente_dataReceived(this, str_tmp, str_tmp.Length);
                         return;
                     }
-                    if ((str_for_send = (string)_al_col[cmd[1]]) != null)
+                    if (_al_col != null && (str_for_send = (string)_al_col[cmd[1]]) != null)
                     {
                         str_tmp = "El alias " + cmd[1] + " está asignado a la acción " + str_for_send + ".\n";
                         cliente_dataReceived(this, str_tmp, str_tmp.Length);

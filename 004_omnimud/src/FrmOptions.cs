@@ -157,8 +157,6 @@ namespace omnimud
                 return Error(TxtConcatenar, "Debes escribir un carácter de concatenación.");
             if (ChkRepetir.Checked && repetir.Length != 1)
                 return Error(TxtRepetir, "Debes escribir un carácter de repetición.");
-            if (ChkConcatenar.Checked && ChkRepetir.Checked && concatenar == repetir)
-                return Error(TxtRepetir, "Los caracteres de concatenación y de repetición deben ser distintos.");
 
             o = new COptions(ChkConfirmarSalir.Checked, ChkGuardarSalir.Checked, (COptions.ScreenReaders)CmbLector.SelectedIndex,
                 ChkSonidos.Checked, ChkMusica.Checked, ChkSonidosFuera.Checked, ChkMusicaFuera.Checked,
@@ -309,7 +307,7 @@ namespace omnimud
             Fila("&Lector de pantalla:", CmbLector = Nuevo<ComboBox>("CmbLector", "Lector de pantalla", "Lector de pantalla que lee el texto recibido"));
             CmbLector.Items.AddRange(new object[] { "Ninguno", "Window-Eyes", "JAWS", "NVDA", "Detectar automáticamente" });
             Fila(null, ChkConfirmarSalir = Nuevo<CheckBox>("ChkConfirmarSalir", "&Confirmar antes de salir", "Pregunta antes de cerrar una conexión abierta"));
-            Fila(null, ChkGuardarSalir = Nuevo<CheckBox>("ChkGuardarSalir", "&Intentar guardar antes de salir", "Envía el comando de guardar del mud antes de salir"));
+            Fila(null, ChkGuardarSalir = Nuevo<CheckBox>("ChkGuardarSalir", "&Intentar guardar antes de salir", "Envía el comando de salir del mud antes de desconectar"));
             Fila(null, ChkSonidos = Nuevo<CheckBox>("ChkSonidos", "Activar &sonidos", "Reproduce los sonidos"));
             Fila(null, ChkMusica = Nuevo<CheckBox>("ChkMusica", "Activar &música", "Reproduce la música"));
             Fila(null, ChkSonidosFuera = Nuevo<CheckBox>("ChkSonidosFuera", "Reproducir sonidos con la ventana inactiva", "Reproduce los sonidos aunque la ventana no esté activa"));
