@@ -126,6 +126,8 @@ namespace omnimud.Tests
         {
             _frm.ProcessInputCommand("calias ojo");
             Assert.Contains("El alias ojo no está almacenado.", Ctl<RichTextBox>("TxtRecibido").Text);
+            _frm.ProcessInputCommand("uncalias ojo");
+            Assert.Contains("No existe ningún alias con ese name.", Ctl<RichTextBox>("TxtRecibido").Text);
             _frm.ProcessInputCommand("calias ojo mirar");
             Assert.Equal("mirar", CRegistro.GetAlias(_pj, "ojo").Action);
             _frm.ProcessInputCommand("ojo al cielo");

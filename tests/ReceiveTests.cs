@@ -148,6 +148,16 @@ namespace omnimud.Tests
         }
 
         [Fact]
+        public void F8LeavesTheSilentModeTypedWithCallate()
+        {
+            _frm.GetType().GetMethod("Form1_Activated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_frm, new object[] { _frm, EventArgs.Empty });
+            _frm.ProcessInputCommand("callate");
+            Assert.DoesNotContain("uno", Spoken(() => { _frm.ProcessInputCommand("uno"); MudStandIn.WaitFor(() => Box("TxtRecibido").Text.Contains("uno")); }));
+            _frm.GetType().GetMethod("MnuHerramientasModoSilencio_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_frm, new object[] { null, EventArgs.Empty });
+            Assert.Contains("dos", Spoken(() => { _frm.ProcessInputCommand("dos"); MudStandIn.WaitFor(() => Box("TxtRecibido").Text.Contains("dos")); }));
+        }
+
+        [Fact]
         public void HigherPrioritySoundStopsTheLowerOne()
         {
             _frm.ProcessInputCommand("!!SOUND(musica.wav P=10)");

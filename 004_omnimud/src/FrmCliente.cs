@@ -2905,7 +2905,7 @@ namespace omnimud
                     return;
                 }
 
-                if (!_al_col.Contains(cmd[1]))
+                if (_al_col == null || !_al_col.Contains(cmd[1]))
                 {
                     str_for_send = "No existe ningún alias con ese name.\n";
                     cliente_dataReceived(this, str_for_send, str_for_send.Length);
@@ -3158,6 +3158,7 @@ namespace omnimud
                         cliente_dataReceived(this, str_for_send, str_for_send.Length);
 
                         silent = true;
+                        MnuHerramientasModoSilencio.Checked = true;
                         return;
                     }
                 case "hablar":
@@ -3170,6 +3171,7 @@ namespace omnimud
                         }
 
                         silent = false;
+                        MnuHerramientasModoSilencio.Checked = false;
 
                         str_for_send = "Desactivando modo silencioso.\n";
                         cliente_dataReceived(this, str_for_send, str_for_send.Length);
