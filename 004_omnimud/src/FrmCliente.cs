@@ -954,12 +954,10 @@ namespace omnimud
         {
             if (MnuHerramientasModoSilencio.Checked)
             {
-                MnuHerramientasModoSilencio.Checked = false;
                 ProcessInputCommand("hablar");
             }
             else
             {
-                MnuHerramientasModoSilencio.Checked = true;
                 ProcessInputCommand("callate");
             }
         }
