@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -79,23 +80,47 @@ namespace omnimud.Tests
             }
             File.WriteAllText(Path.Combine(dir, "viejo.txt"), "1");
             string catalog = Path.Combine(dir, "current.xml");
-            File.WriteAllText(catalog, "<updates><current><version>2.0.0.0</version><comments>Arreglos</comments><download url=\"" +
+            File.WriteAllText(catalog, "<updates><current><version>1.10.0.0</version><comments/><download url=\"" +
                 new Uri(zip).AbsoluteUri + "\"/><operations><unzip>update.zip</unzip><delete>viejo.txt</delete></operations></current></updates>");
-
-            // No <msgsuccess>: the plain success box is closed, and so is the window after it.
-            AutoUpdater.FrmPrincipal form = new AutoUpdater.FrmPrincipal("1.0.0.0", "omnimud", dir, 0, new Uri(catalog).AbsoluteUri, null);
-            MudStandIn.WithModals(() =>
+            // The catalog's host is reached only through the proxy, a stand-in that answers once.
+            int port = MudStandIn.FreePort();
+            HttpListener proxy = new HttpListener();
+            proxy.Prefixes.Add("http://*:" + port + "/");
+            proxy.Start();
+            proxy.BeginGetContext(r =>
             {
-                form.Show();
-                MudStandIn.WaitFor(() => form.Controls["TxtUPdate"].Text.Contains("Tamaño: "));
-                Assert.Contains("Versión: 2.0.0.0.\n", form.Controls["TxtUPdate"].Text);
-                Assert.Contains("Tamaño: " + new FileInfo(zip).Length + " bytes.", form.Controls["TxtUPdate"].Text);
-                form.GetType().GetMethod("BtnContinuar_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form, EventArgs.Empty });
-                MudStandIn.WaitFor(() => form.IsDisposed);
-            });
+                HttpListenerResponse answer = proxy.EndGetContext(r).Response;
+                byte[] body = File.ReadAllBytes(catalog);
+                answer.OutputStream.Write(body, 0, body.Length);
+                answer.Close();
+            }, null);
+
+            // 1.10 is newer than 1.9; an empty comment; no <msgsuccess>: the plain success box is closed, and so is the window after it.
+            List<string> boxes = new List<string>();
+            Action<string, string> update = (url, through) =>
+            {
+                AutoUpdater.FrmPrincipal form = new AutoUpdater.FrmPrincipal("1.9.0.0", "omnimud", dir, 0, url, through);
+                MudStandIn.WithModals(() =>
+                {
+                    form.Show();
+                    MudStandIn.WaitFor(() => form.Controls["TxtUPdate"].Text.Contains("Tamaño: "));
+                    Assert.Contains("Versión: 1.10.0.0.\nFecha de lanzamiento: Desconocida.\nComentarios para la versión: \n", form.Controls["TxtUPdate"].Text);
+                    Assert.Contains("Tamaño: " + new FileInfo(zip).Length + " bytes.", form.Controls["TxtUPdate"].Text);
+                    form.GetType().GetMethod("BtnContinuar_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form, EventArgs.Empty });
+                    MudStandIn.WaitFor(() => form.IsDisposed);
+                }, m => { boxes.Add(m.Text); m.Close(); });
+            };
+            update("http://actualizaciones.invalid/current.xml", "127.0.0.1:" + port);
+            proxy.Close();
             Assert.False(File.Exists(Path.Combine(dir, "update.xml")) || File.Exists(Path.Combine(dir, "update.zip")));
             Assert.Equal("versión 2", File.ReadAllText(Path.Combine(dir, "nuevo.txt")));
             Assert.False(File.Exists(Path.Combine(dir, "viejo.txt")));
+            Assert.Equal(new[] { "¡Enhorabuena!" }, boxes);
+
+            // Once more: viejo.txt is gone, so its delete fails and the update ends in an error, not a success.
+            boxes.Clear();
+            update(new Uri(catalog).AbsoluteUri, null);
+            Assert.Equal(new[] { "¡Error!" }, boxes);
             Directory.Delete(dir, true);
         }
     }

@@ -145,17 +145,18 @@ namespace AutoUpdater
 
         private bool CompareVersions(string current, string FromXml)
         {
-            string current_number;
-            string XmlVersion;
+            string[] current_number;
+            string[] XmlVersion;
 
-            current_number = current.Replace(".", "");
-            XmlVersion = FromXml.Replace(".", "");
-            while (current_number.Length < XmlVersion.Length)            
-                current_number += "0";
-            while (XmlVersion.Length < current_number.Length)
-                XmlVersion += "0";
-            if (int.Parse(XmlVersion) > int.Parse(current_number))
-                return true;
+            current_number = current.Split('.');
+            XmlVersion = FromXml.Split('.');
+            for (int i = 0; i < current_number.Length || i < XmlVersion.Length; i++)
+            {
+                int parte_actual = (i < current_number.Length) ? int.Parse(current_number[i]) : 0;
+                int parte_xml = (i < XmlVersion.Length) ? int.Parse(XmlVersion[i]) : 0;
+                if (parte_xml != parte_actual)
+                    return parte_xml > parte_actual;
+            }
             return false;
         }
         private string GetLength(long bytes)
@@ -240,7 +241,7 @@ namespace AutoUpdater
             {
                 XmlReaderSettings reader_settings = new XmlReaderSettings();
                 reader_settings.DtdProcessing = DtdProcessing.Ignore;
-                using (XmlReader reader = XmlReader.Create(this.xml_file, reader_settings))
+                using (XmlReader reader = XmlReader.Create(program_path + "\\update.xml", reader_settings))
                     Catalog.Load(reader);
             }
             catch (Exception e)
@@ -339,7 +340,7 @@ namespace AutoUpdater
 
             Node = this.actual.SelectSingleNode("//comments");
             text = Node == null ? "No hay comentarios" : Node.InnerText;
-            valores.Append("Comentarios para la versión: " + text + ((text.Substring(text.Length - 2, 1) != "\n") ? "\n" : ""));
+            valores.Append("Comentarios para la versión: " + text + (!text.EndsWith("\n") ? "\n" : ""));
 
             Node = this.actual.SelectSingleNode("//priority");
             text = Node == null ? "desconocida" : Node.InnerText;
@@ -596,7 +597,9 @@ namespace AutoUpdater
                             {
                                 if (!File.Exists(program_path + "\\" + node.InnerText))
                                 {
+                                    u_state = UpdateState.Error;
                                     MessageBox.Show("No se encontró el fichero" + node.InnerText + " para borrar.\n", "¡Error!", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                    this.Close();
                                     return;
                                 }
                             }
@@ -607,7 +610,9 @@ namespace AutoUpdater
                             }
                             catch (Exception b)
                             {
+                                u_state = UpdateState.Error;
                                 MessageBox.Show("Error al eliminar " + node.InnerText + ". " + b.Message + ".\n", "¡Error!", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                this.Close();
                                 return;
                             }
                             break;
@@ -670,6 +675,8 @@ namespace AutoUpdater
             if (u_state != UpdateState.cancelled)
             {
                 this.PerformXmlOperations();
+                if (u_state != UpdateState.PerformingOperations)
+                    return;
                 XmlNode close_node = this.actual.SelectSingleNode("//msgsuccess");
                 if (close_node == null)
                     MessageBox.Show("Actualización finalizada con éxito!", "¡Enhorabuena!", MessageBoxButtons.OK, MessageBoxIcon.Information);
