@@ -319,6 +319,7 @@ namespace AutoUpdater
                 return;
             }
             this.tamano_descarga = this.GetLength(data.ContentLength);
+            data.Close();
             this.url_descarga = Node.Attributes["url"].Value;
             this.Text = "Autoactualizador para " + this.program_name;
 
@@ -362,7 +363,7 @@ namespace AutoUpdater
             downloader.Disposed += new EventHandler(downloader_Disposed);
 
             int pos = url_descarga.LastIndexOf(".");
-            if (pos == -1 || pos == url_descarga.Length)
+            if (pos == -1 || pos < url_descarga.LastIndexOf("/") || pos == url_descarga.Length)
                 extension_fich_descarga = "";
             else
                 extension_fich_descarga = url_descarga.Substring(pos + 1);
@@ -698,12 +699,12 @@ namespace AutoUpdater
             TimeSpan actual, intervalo;
             actual = new TimeSpan(DateTime.Now.Ticks);
             intervalo = actual.Subtract(intervalo_descarga);
-            if (intervalo.Seconds > 0)
+            if ((long)intervalo.TotalSeconds > 0)
             {
-                velocidad_actual = (e.BytesReceived - bytes_descarga) / intervalo.Seconds;
+                velocidad_actual = (e.BytesReceived - bytes_descarga) / (long)intervalo.TotalSeconds;
             }
             TxtUPdate.Text = "Descargando actualización...\n" + e.ProgressPercentage.ToString() + "% completado. " + GetLength(e.BytesReceived) + " de " + tamano_descarga + ". " + (velocidad_actual > 0 ? "Velocidad: " + GetLength(velocidad_actual) + " por seg." : "");
-            if (intervalo.Seconds > 0)
+            if ((long)intervalo.TotalSeconds > 0)
             {
                 intervalo_descarga = new TimeSpan(System.DateTime.Now.Ticks);
                 bytes_descarga = e.BytesReceived;
