@@ -187,7 +187,7 @@ namespace omnimud
             else if ((_tipo == EAccion.Edit) && (_alias.Command != TxtComando.Text))
             {
                 // The command changed, so the old entry is removed before the new one is added. If
-                // removal fails, nothing is added.
+                // removal fails, nothing is added; if the add fails, the old entry is put back.
                 if (CRegistro.RemoveAlias(_alias.Command, _character.ID) == false)
                 {
                     MessageBox.Show("Error al modificar el alias.", 
@@ -195,6 +195,8 @@ namespace omnimud
                     return;
                 }
                 retval = CRegistro.AddAlias(new CAlias(TxtComando.Text, TxtAccion.Text), _character.ID);
+                if (!retval)
+                    CRegistro.AddAlias(_alias, _character.ID);
             }
             else
             {

@@ -100,6 +100,7 @@ namespace omnimud
 
 			//sacamos espacios en blanco de algunos strings.
 			this.TxtNombre.Text = this.TxtNombre.Text.Trim();
+			this.TxtHost.Text = this.TxtHost.Text.Trim();
 			// The trimmed text is written back to the boxes, so later checks and the save use the
 			// trimmed values.
 			this.TxtPuerto.Text= this.TxtPuerto.Text.Trim();
@@ -121,8 +122,12 @@ namespace omnimud
 			//puerto
 			if (!Int32.TryParse(this.TxtPuerto.Text, out puerto))
 				msgerr.Append("El número de puerto no es válido.\n");
-			else if (puerto < 1 || puerto > 99999)
-				msgerr.Append("El puerto debe estar comprendido entre 1 y 99999.\n");
+			else if (puerto < 1 || puerto > 65535)
+				msgerr.Append("El puerto debe estar comprendido entre 1 y 65535.\n");
+
+			//directorio de sonidos de un mud nuevo; al editar se comprueba más abajo
+			if (this.TipoForm != TIPO_FORM_EDITAR && this.TxtSound.Text != string.Empty && !new System.IO.DirectoryInfo(this.TxtSound.Text).Exists)
+				msgerr.Append("El directorio de sonidos especificado no existe. Asegúrate de haberlo escrito correctamente.\n");
 			
 			// All field errors are collected and shown together in one box, and nothing is saved
 			// while any error remains.
@@ -229,6 +234,7 @@ namespace omnimud
 				else
 					this.TxtSound.Text = browser.SelectedPath;
 			}
+			browser.Dispose();
 		}
 		#endregion
 

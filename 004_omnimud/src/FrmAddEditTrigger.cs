@@ -372,10 +372,10 @@ namespace omnimud
                 }
             }
 
-            // Only an edited trigger whose trigger text changed is checked against others with the
-            // same text. A match only asks for confirmation, and answering No returns with the
-            // text selected.
-            if (this._type == FormType.Edit && this.TxtHappen.Text != this._trigger.Happen)
+            // A new trigger, or an edited one whose trigger text changed, is checked against others
+            // with the same text. A match only asks for confirmation, and answering No returns with
+            // the text selected.
+            if ((this._type == FormType.Add) || (this._type == FormType.Edit && this.TxtHappen.Text != this._trigger.Happen))
             {
                 trs = CRegistro.GetTriggersByHappen(this.TxtHappen.Text, this._character.ID);
                 if ((trs != null) && (MessageBox.Show("Ya existe un trigger llamado " +

@@ -24,7 +24,7 @@ namespace omnimud
                 TxtNombre.Focus();
                 return;
             }
-            if (TxtNombre.TextLength < 3)
+            if (TxtNombre.Text.Trim().Length < 3)
             {
                 MessageBox.Show("El nombre debe estar comprendido entre 3 y 255 caracteres.", "¡Error!", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 TxtNombre.Focus();
@@ -56,12 +56,16 @@ namespace omnimud
             {
                 Guid = Info.Guid;
             }
-            Info = new CPersonalInfo(TxtNombre.Text, TxtEmail.Text, Guid);
-            // When saving fails, DialogResult becomes Cancel. Close runs in both cases.
+            Info = new CPersonalInfo(TxtNombre.Text.Trim(), TxtEmail.Text, Guid);
+            // When saving fails, DialogResult becomes Cancel, otherwise OK. Close runs in both cases.
             if (CRegistro.SetPersonalInfo(Info) == false) //Error al guardar los datos :-(
             {
                 MessageBox.Show("Error al almacenar tu información personal.", "¡Error_!", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 this.DialogResult = DialogResult.Cancel;
+            }
+            else
+            {
+                this.DialogResult = DialogResult.OK;
             }
             this.Close(); //Cerramos la pantalla.
         }

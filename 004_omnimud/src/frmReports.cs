@@ -113,7 +113,7 @@ namespace omnimud
                 if (_focus_on_control == null)
                     _focus_on_control = this.TxtEmail;
             }
-            if (!Regex.IsMatch(this.TxtEmail.Text.Trim(), @"^([\w\d\-\.]+)@{1}(([\w\d\-_]{1,67})|([\w\d\-_]+\.[\w\d\-]{1,67}))\.(([a-zA-Z\d]{2,4})(\.[a-zA-Z\d]{2})?)$"))
+            if (!Regex.IsMatch(this.TxtEmail.Text.Trim(), @"^([\w\d\-\.]+)@{1}(([\w\d\-_]{1,67})|(([\w\d\-_]+\.)+[\w\d\-]{1,67}))\.(([a-zA-Z\d]{2,})(\.[a-zA-Z\d]{2})?)$"))
             {
                 _error_messages.Append("El e-mail tiene un formato incorrecto. Asegúrate de haberlo escrito correctamente.\n");
                 if (_focus_on_control == null)
