@@ -1742,6 +1742,7 @@ namespace omnimud
             switch (estado)
             {
                 case ClientState.Connected:
+                case ClientState.Disconnected:
                     this.Close();
                     break;
                 case ClientState.Connecting:

@@ -386,7 +386,7 @@ namespace omnimud
         {
             // A left click opens the same export menu that is attached to the button for right
             // clicks.
-            BtnExportar.ContextMenu.Show(this.BtnExportar,this.BtnExportar.Location);
+            BtnExportar.ContextMenu.Show(this,this.BtnExportar.Location);
         }
 
         private void MnuBtnExportarMudCompleto_Click(object sender, EventArgs e)

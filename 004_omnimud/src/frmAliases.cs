@@ -65,6 +65,9 @@ namespace omnimud
 				item = new ListViewItem(new string[] { alias.Command, alias.Action});
 				// Column 0 holds the command; remove and edit look aliases up by the item's Text.
 				item.Tag = alias.Command;
+				// The items were recreated, so the one selected before is found again by its command.
+				if (ItSelected != null && ItSelected.Text == alias.Command)
+					ItSelected = item;
 
 				LstAliases.Items.Add(item);
 			}

@@ -108,7 +108,7 @@ namespace omnimud
         {
             // The button never connects by itself; it only opens the list built in
             // FrmPrincipal_Activated.
-            MnuBtnConectar.Show(this, this.BtnConectar.Location);
+            MnuBtnConectar.Show(this.gbAdministracion, this.BtnConectar.Location);
         }
 
         /// <summary>
@@ -304,6 +304,10 @@ namespace omnimud
             if ((Pjs != null) && (Pjs.Length>0))
             {
                 MnuHerramientasPredeterminado.Enabled = true;
+            }
+            else
+            {
+                MnuHerramientasPredeterminado.Enabled = false;
             }
         }
 
