@@ -73,13 +73,18 @@ namespace omnimud
         public void WriteToXmlFile(String path, bool IncludeMud)
         {
             XmlTextWriter wrt = new XmlTextWriter(path, Encoding.UTF8);
-
-            wrt.Formatting = Formatting.Indented;
-            wrt.WriteStartDocument();
-            this.WriteXml(wrt, IncludeMud);
-            wrt.WriteEndDocument();
-            wrt.Flush();
-            wrt.Close();
+            try
+            {
+                wrt.Formatting = Formatting.Indented;
+                wrt.WriteStartDocument();
+                this.WriteXml(wrt, IncludeMud);
+                wrt.WriteEndDocument();
+                wrt.Flush();
+            }
+            finally
+            {
+                wrt.Close();
+            }
         }
         /// <summary>
         /// Añade al mud MudID el personaje de un nodo XML "character". Todo el nodo se lee antes de

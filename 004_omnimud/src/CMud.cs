@@ -160,15 +160,20 @@ namespace omnimud
             // XmlTextWriter creates or overwrites the file at path. The encoding is declared as
             // UTF-8 in the XML declaration.
             XmlTextWriter wrt = new XmlTextWriter(path, Encoding.UTF8);
+            try
+            {
+                wrt.Formatting = Formatting.Indented;
+                wrt.WriteStartDocument();
 
-            wrt.Formatting = Formatting.Indented;
-            wrt.WriteStartDocument();
+                this.WriteXml(wrt, IncludeCharacters);
 
-            this.WriteXml(wrt, IncludeCharacters);
-
-            wrt.WriteEndDocument();
-            wrt.Flush();
-            wrt.Close();
+                wrt.WriteEndDocument();
+                wrt.Flush();
+            }
+            finally
+            {
+                wrt.Close();
+            }
         }
         /// <summary>
         /// Añade un nuevo mud con las opciones leídas de un nodo XML

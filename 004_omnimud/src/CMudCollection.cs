@@ -91,13 +91,18 @@ namespace omnimud
         {
             // XmlTextWriter creates or overwrites the file at path, declaring UTF-8.
             XmlTextWriter wrt = new XmlTextWriter(path, Encoding.UTF8);
-
-            wrt.Formatting = Formatting.Indented;
-            wrt.WriteStartDocument();
-            this.WriteXml(wrt, IncludeCharacters);
-            wrt.WriteEndDocument();
-            wrt.Flush();
-            wrt.Close();
+            try
+            {
+                wrt.Formatting = Formatting.Indented;
+                wrt.WriteStartDocument();
+                this.WriteXml(wrt, IncludeCharacters);
+                wrt.WriteEndDocument();
+                wrt.Flush();
+            }
+            finally
+            {
+                wrt.Close();
+            }
         }
         /// <summary>
         /// Añade todos los muds contenidos en un objeto XML con nombre "muds".

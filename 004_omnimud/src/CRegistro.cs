@@ -629,8 +629,10 @@ namespace omnimud {
             return null;
          rc=Registry.CurrentUser.OpenSubKey("Software\\PriverexSoftware\\omnimud\\characters\\"+CharacterID);
          auxPaths=(string[])rc.GetValue("paths",null);
-         if(auxPaths==null)//Si no hay ninguna ruta también devolvemos null
+         if(auxPaths==null){//Si no hay ninguna ruta también devolvemos null
+            rc.Close();
             return null;
+         }
          result=new CPathCollection();
          foreach(string cad in auxPaths){//De lo contrario recorremos todas las rutas guardadas
             sPares=cad.Split(CRegistro.REG_SEPARATOR);
@@ -846,6 +848,7 @@ namespace omnimud {
          rc=Registry.CurrentUser.OpenSubKey(CRegistro.REGPATH+(level==MovementDeepLevel.Character?"characters":"muds")+"\\"+ID);
          valores=(string[])rc.GetValue("movements",null);
          if(valores==null){//No existen valores
+            rc.Close();
             return null;
          }
          Mvts=new CMovementCollection();
@@ -964,8 +967,10 @@ namespace omnimud {
             return null;
          RegistryKey rc=Registry.CurrentUser.OpenSubKey("Software\\PriverexSoftware\\omnimud\\muds\\"+MudID);
          auxPathsDictionary=(string[])rc.GetValue("PathsDictionary",null);
-         if(auxPathsDictionary==null)//Si no hay ninguna entrada también devolvemos null
+         if(auxPathsDictionary==null){//Si no hay ninguna entrada también devolvemos null
+            rc.Close();
             return null;
+         }
          foreach(string cad in auxPathsDictionary){//De lo contrario recorremos todas las entradas guardadas
             sPares=cad.Split(CRegistro.REG_SEPARATOR);
             ptd=new CPathDictionary(sPares[0],Convert.ToChar(sPares[1]),sPares[2]);
