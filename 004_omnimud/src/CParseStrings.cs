@@ -165,7 +165,7 @@ namespace omnimud
             text = CFunctions.TrimBlankLines(text);
             text = text.Trim();
             // Newlines become spaces, so a multi-line buffer is matched as a single line.
-            text = text.Replace("\n", " ");
+            text = text.Replace("\r\n", " ").Replace("\n", " ");
             try
             {
                 // Only the first match is used. A generated pattern that fails to compile returns

@@ -37,7 +37,7 @@ namespace omnimud
                 if (_ptd_col == null)
                     throw new NullReferenceException("Para utilizar esta propiedad debe estar definida la propiedad PtdCol.");
                 string r;
-                // Null is returned when any step has no dictionary entry.
+                // Null is returned when there is no step or any step has no dictionary entry.
                 if(!BuildReversePath(this, out r)) return null;
                 return r;
             }
@@ -76,6 +76,8 @@ namespace omnimud
         {
             // Expanding before splitting leaves one single-letter step per move. For example, 2se
             // gives s, s, e, and the result is opposite(e), opposite(s), opposite(s).
+            reversed = null;
+            if (String.IsNullOrEmpty(ExpandPath(this._path))) return false;
             string[] path = SplitPath(ExpandPath(this._path));
             string[] spath = new string[path.Length];
             int i, itemp=path.Length-1;
@@ -139,7 +141,7 @@ namespace omnimud
             XmlAttribute att_name, att_path;
             // Both attributes must exist, and neither may contain what
             // CRegistro.CountainRegSeparator reports. Otherwise the node is rejected.
-            if ((att_name = nodo.Attributes["name"]) == null || (att_path=nodo.Attributes["path"]) == null
+            if (nodo.Attributes == null || (att_name = nodo.Attributes["name"]) == null || (att_path=nodo.Attributes["path"]) == null
                 || CRegistro.CountainRegSeparator(att_name.Value) || CRegistro.CountainRegSeparator(att_path.Value))
                     throw new XmlInvalidPathException();
             return new CPath(att_name.Value, att_path.Value);
@@ -214,6 +216,8 @@ namespace omnimud
             // Trailing digits make the path invalid here instead of throwing.
             try { split = SplitPath(ExpandPath(unpath)); }
             catch (InvalidPathException) { return false; }
+            // A path whose counts are all zero expands to nothing and has no step.
+            if (split == null) return false;
             for (int i = 0; i < split.Length;i++)
             {
                 // After expansion each step is one letter, so its first character is the whole

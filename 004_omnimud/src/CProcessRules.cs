@@ -31,7 +31,12 @@ namespace omnimud
                         // once.
                         if (fullnames.Contains(asm.FullName)) continue;
                         fullnames.Add(asm.FullName);
-                        foreach (Type t in asm.GetTypes())
+                        // A type that cannot be loaded comes back as null, which the catch below
+                        // skips, so the assembly's other rules still load.
+                        Type[] types;
+                        try { types = asm.GetTypes(); }
+                        catch (ReflectionTypeLoadException ex) { types = ex.Types; }
+                        foreach (Type t in types)
                         {
                             try
                             {

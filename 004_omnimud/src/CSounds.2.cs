@@ -160,11 +160,11 @@ namespace omnimud
                 if (!type.EndsWith("/")) type += "/";
                 name = type + name;
             }
-            // A name without a dot gets ".wav". Other extensions besides mp3, ogg and wav are
+            // A name without a dot, or ending in one, gets ".wav". Other extensions besides mp3, ogg and wav are
             // ignored, and the comparison is case-sensitive.
             int punto = name.LastIndexOf('.');
-            if (punto == -1 || name.Length == punto - 1)
-                name += ".wav";
+            if (punto == -1 || punto == name.Length - 1)
+                name = name.TrimEnd('.') + ".wav";
             else if (Array.IndexOf(new string[] { "mp3", "ogg", "wav" }, name.Substring(punto + 1)) == -1)
                 return;
 
@@ -282,8 +282,8 @@ namespace omnimud
             //Eliminar los ya reproducidos del mismo tipo:
             
             Hashtable tbl_p = (s_type == SoundType.Sound) ? TblSoundPriority : TblMusicPriority;
-            // A stored sound with a higher priority makes this call return while the new sound is
-            // still paused. Lower-priority sounds are stopped and equal ones coexist. Trigger
+            // A stored sound with a higher priority makes this call stop the new, still paused
+            // sound and return. Lower-priority sounds are stopped and equal ones coexist. Trigger
             // sounds are compared against the music table.
             if (tbl_p != null)
             {
@@ -291,7 +291,7 @@ namespace omnimud
                 {
                     ISound x = (ISound)snd_entry.Key;
                     int i = (int)((object)snd_entry.Value);
-                    if (i > priority) return;
+                    if (i > priority) { snd.Stop(); return; }
                     if (i < priority) x.Stop();
                 }
             }
@@ -440,7 +440,7 @@ namespace omnimud
             // An error, a refresh header, an HTML page or an empty file is deleted so that a later
             // call tries again.
             if (e.Error != null || wc.ResponseHeaders["Content-Refresh"] != null 
-                || wc.ResponseHeaders["Content-Type"].Substring(0, 9).ToLower() == "text/html"
+                || (wc.ResponseHeaders["Content-Type"] ?? "").ToLower().StartsWith("text/html")
                 || new FileInfo(wc.FileName).Length == 0) // "text/html; charset=iso-8859-1"
             {
                 try

@@ -377,7 +377,7 @@ End Namespace
             if (rslts.Errors.HasErrors)
             {
                 int base_line;
-                base_line = type == TriggerAction.Sharp ? 14 : 13;
+                base_line = 14;
                 errores = string.Empty;
                 foreach (System.CodeDom.Compiler.CompilerError error in rslts.Errors)
                 {
