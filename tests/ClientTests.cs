@@ -183,5 +183,87 @@ namespace omnimud.Tests
             _frm.ProcessInputCommand("quit");
             MudStandIn.WaitFor(() => _frm.IsDisposed);
         }
+
+        [Fact]
+        public void OfflineModeShowsTheLocalAnswers()
+        {
+            _server.Dispose();
+            MudStandIn.WaitFor(() => _frm.IsDisposed);
+            FrmCliente off = new FrmCliente(CRegistro.GetMud(_mudId), CRegistro.GetCharacter(_pj));
+            MudStandIn.WithModals(() =>
+            {
+                off.Show();
+                off.Connect();
+                MudStandIn.WaitFor(() => off.Controls.Find("BtnAccion", true)[0].Text == "&Cerrar");
+            }, m => m.DialogResult = m.Text == "Pregunta" ? DialogResult.Yes : DialogResult.OK);
+            off.ProcessInputCommand("_nada");
+            Assert.Contains("No hay ningún path con ese name.", ((RichTextBox)off.Controls.Find("TxtRecibido", true)[0]).Text);
+            off.Close();
+        }
+    }
+
+    /// <summary>cClient and CServer on loopback sockets, with no window.</summary>
+    public class ConnectionTests
+    {
+        static int _received;
+        static void Received(object sender, string response, int bytesReceived) { Interlocked.Increment(ref _received); }
+
+        [Fact]
+        public void ClientRaisesOneDisconnectForEachWayTheLinkEnds()
+        {
+            TcpListener srv = new TcpListener(IPAddress.Loopback, 0);
+            srv.Start();
+            int port = ((IPEndPoint)srv.LocalEndpoint).Port;
+            try
+            {
+                foreach (string way in new[] { "cierre", "reset", "usuario" })
+                {
+                    cClient c = new cClient("127.0.0.1", port);
+                    List<EventDisconnect.DisconnectByReasons> ends = new List<EventDisconnect.DisconnectByReasons>();
+                    // A handler taken off again gets nothing.
+                    c.dataReceived += Received;
+                    c.dataReceived -= Received;
+                    c.ClientDisconnect += (s, e) => { lock (ends) ends.Add(e.DisconnectBy); };
+                    c.GetClient.Connect(IPAddress.Loopback, port);
+                    using (Socket peer = srv.AcceptSocket())
+                    {
+                        c.StartReceiving();
+                        peer.Send(new byte[] { 65, 10 });
+                        Thread.Sleep(300);
+                        if (way == "usuario")
+                            c.Disconnect();
+                        else
+                        {
+                            if (way == "reset") peer.LingerState = new LingerOption(true, 0);
+                            peer.Close();
+                        }
+                        MudStandIn.WaitFor(() => { lock (ends) return ends.Count > 0; });
+                        Thread.Sleep(500);
+                    }
+                    lock (ends) Assert.Equal(way == "usuario" ? EventDisconnect.DisconnectByReasons.User : EventDisconnect.DisconnectByReasons.Server, Assert.Single(ends));
+                }
+                Assert.Equal(0, _received);
+            }
+            finally { srv.Stop(); }
+        }
+
+        [Fact]
+        public void ServerClosesTheSocketOfAClientThatEnds()
+        {
+            TcpListener srv = new TcpListener(IPAddress.Loopback, 0);
+            srv.Start();
+            new Thread(CServer.Listen) { IsBackground = true }.Start(srv);
+            try
+            {
+                using (TcpClient c = new TcpClient())
+                {
+                    c.Connect(IPAddress.Loopback, ((IPEndPoint)srv.LocalEndpoint).Port);
+                    c.Client.Shutdown(SocketShutdown.Send);
+                    c.ReceiveTimeout = 5000;
+                    Assert.Equal(0, c.GetStream().Read(new byte[1], 0, 1));
+                }
+            }
+            finally { srv.Stop(); }
+        }
     }
 }

@@ -41,6 +41,8 @@ namespace omnimud.Tests
                 Assert.Equal(ana, CRegistro.GetDefaultCharacter(mud));
                 Assert.True(CRegistro.DeleteCharacter(ana));
                 Assert.Null(CRegistro.GetCharacter(ana));
+                Assert.False(CRegistro.DeleteCharacter(ana));
+                Assert.False(CRegistro.DeleteCharacter("nadie", mud));
                 Assert.Equal(bea, CRegistro.GetDefaultCharacter(mud));
                 Assert.True(CRegistro.DeleteMud(mud, true));
                 Assert.Null(CRegistro.GetMud(mud));
@@ -101,6 +103,8 @@ namespace omnimud.Tests
             try
             {
                 string pj = NewCharacter(mud, "pj", "");
+                Assert.Null(CRegistro.GetAlias(pj, "s"));
+                Assert.Null(CRegistro.GetPathDictionary(mud, 'n'));
                 Assert.True(CRegistro.AddAlias(new CAlias("s", "sur"), pj));
                 Assert.True(CRegistro.AddAlias(new CAlias("n", "norte"), pj));
                 Assert.False(CRegistro.AddAlias(new CAlias("n", "otro"), pj));
@@ -113,6 +117,21 @@ namespace omnimud.Tests
                 Assert.Null(CRegistro.GetAlias(pj, "s"));
             }
             finally { CRegistro.DeleteMud(mud, true); }
+        }
+
+        [Fact]
+        public void MessageIsFoundFromAnyWrapLine()
+        {
+            CMessageCollection col = new CMessageCollection();
+            foreach (int start in new[] { 0, 5, 10, 15, 20 })
+                col.Add(new CMessage(DateTime.Now, "m" + start, start, start + 2));
+            // Far above a small wrap line, and in the gap between two messages past the last line.
+            Assert.Equal("m20", col.GetMessageFromCharIndex(21, 1).Message);
+            CMessage gap = col[0];
+            System.Threading.Thread look = new System.Threading.Thread(() => gap = col.GetMessageFromCharIndex(4, 9)) { IsBackground = true };
+            look.Start();
+            Assert.True(look.Join(5000));
+            Assert.Null(gap);
         }
 
         [Fact]

@@ -95,6 +95,10 @@ namespace omnimud.Tests
             MudStandIn.WaitFor(() => Box("TxtRecibido").Text.Contains("rojo y negro"));
             Assert.Equal(Color.Red, ColourOf("rojo"));
             Assert.Equal(Color.Black, ColourOf("negro"));
+            // The default foreground is the box's own, not white on its white background.
+            _frm.ProcessInputCommand("\\e[32mverde\\e[39m y claro");
+            MudStandIn.WaitFor(() => Box("TxtRecibido").Text.Contains("verde y claro"));
+            Assert.Equal(Color.Black, ColourOf("claro"));
 
             _frm.ProcessInputCommand("Pepe dice: hola");
             MudStandIn.WaitFor(() => Box("TxtMensajes").Text.Contains("Pepe dice: hola"));
@@ -155,6 +159,18 @@ namespace omnimud.Tests
             Assert.DoesNotContain("uno", Spoken(() => { _frm.ProcessInputCommand("uno"); MudStandIn.WaitFor(() => Box("TxtRecibido").Text.Contains("uno")); }));
             _frm.GetType().GetMethod("MnuHerramientasModoSilencio_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_frm, new object[] { null, EventArgs.Empty });
             Assert.Contains("dos", Spoken(() => { _frm.ProcessInputCommand("dos"); MudStandIn.WaitFor(() => Box("TxtRecibido").Text.Contains("dos")); }));
+        }
+
+        [Fact]
+        public void CountOfNoTicksStopsItsLoopingSoundAndPlaysTheEnd()
+        {
+            // The sound folder as on Windows, where the engine's names and the stored ones agree.
+            string dir = _dir.Replace('/', '\\') + "\\";
+            _frm.Mud.SoundDirectory = dir;
+            CTriggerFunctions trigger = new CTriggerFunctions();
+            trigger.AsignClientForm(_frm);
+            trigger.StartCount(0, "c", "musica.wav", "beep.wav");
+            MudStandIn.WaitFor(() => !CSounds.Engine.IsCurrentlyPlaying(dir + "musica.wav") && CSounds.Engine.IsCurrentlyPlaying(dir + "beep.wav"));
         }
 
         [Fact]

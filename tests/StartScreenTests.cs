@@ -99,6 +99,19 @@ namespace omnimud.Tests
             CMud mud = CRegistro.GetMud(CRegistro.GetMudId(name));
             try { Assert.Equal(new object[] { "127.0.0.1", 4000, "Mundo-MOO" }, new object[] { mud.Host, mud.Port, mud.ProcessRule }); }
             finally { CRegistro.DeleteMud(mud.ID); }
+
+            // Left on its first entry, "ninguna", the combo stores no rule, as editing does.
+            using (FrmAddEditMud frm = new FrmAddEditMud())
+            {
+                frm.Show();
+                frm.TxtNombre.Text = name;
+                frm.TxtHost.Text = "127.0.0.1";
+                frm.TxtPuerto.Text = "4000";
+                Call(frm, "BtnAceptar_Click");
+            }
+            mud = CRegistro.GetMud(CRegistro.GetMudId(name));
+            try { Assert.Equal("", mud.ProcessRule); }
+            finally { CRegistro.DeleteMud(mud.ID); }
         }
 
         [Fact]
@@ -168,6 +181,11 @@ namespace omnimud.Tests
                         MenuItem item = ((ContextMenu)Get(frm, "MnuBtnConectar")).MenuItems.Cast<MenuItem>().Single(m => (string)m.Tag == id);
                         Assert.Equal("pepe (" + CRegistro.GetMudName(mud) + ")", item.Text);
                         Assert.Contains(((MenuItem)Get(frm, "MnuHerramientasPredeterminado")).MenuItems.Cast<MenuItem>(), m => (string)m.Tag == id);
+
+                        // The menus were built before the character was deleted: its entry opens nothing.
+                        Assert.True(CRegistro.DeleteCharacter(id));
+                        frm.GetType().GetMethod("MnuBtnConectarPJ_Click", Priv).Invoke(frm, new object[] { item, EventArgs.Empty });
+                        Assert.Empty(frm.OwnedForms);
                     }
                 });
             }

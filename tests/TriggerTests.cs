@@ -1,6 +1,7 @@
 using System;
 using System.CodeDom.Compiler;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -98,6 +99,11 @@ namespace omnimud.Tests
                 frm.Show();
                 Call(frm, "BtnAgregar_Click", null, EventArgs.Empty);
                 Form add = frm.OwnedForms[0];
+                // From a sound back to code, the action box takes the code again.
+                Ctl<ComboBox>(add, "CmbWhat").SelectedIndex = 1;
+                Ctl<ComboBox>(add, "CmbWhat").SelectedIndex = 3;
+                Assert.True(Ctl<TextBox>(add, "TxtAction").Enabled);
+                Ctl<ComboBox>(add, "CmbWhat").SelectedIndex = 0;
                 Ctl<TextBox>(add, "TxtName").Text = "saludo";
                 Ctl<TextBox>(add, "TxtHappen").Text = "%s te saluda";
                 Ctl<TextBox>(add, "TxtAction").Text = "saludar %1";
@@ -107,6 +113,20 @@ namespace omnimud.Tests
 
                 Call(cli, "ProcessTriggers", "juan te saluda");
                 Assert.Equal("saludar juan", line());
+            });
+        }
+
+        [Fact]
+        public void EachTriggerSendsItsOwnActionWithItsOwnCaptures()
+        {
+            WithClient((cli, ch, line) =>
+            {
+                cli.Triggers = new CTriggerCollection {
+                    new CTrigger("saludo", "%w te saluda", "saludar %1", null, CTrigger.TriggerAction.SendCommand, null),
+                    new CTrigger("mirada", "%w te mira", "mirar %1", null, CTrigger.TriggerAction.SendCommand, null),
+                    new CTrigger("vida", @"vida: (\d+)", "beber $1", null, CTrigger.TriggerAction.SendCommand, null, true, false, true) };
+                Call(cli, "ProcessTriggers", "juan te saluda, pepe te mira, vida: 5");
+                Assert.Equal(new[] { "saludar juan", "mirar pepe", "beber 5" }, new[] { line(), line(), line() });
             });
         }
 
@@ -140,6 +160,16 @@ namespace omnimud.Tests
             string code = "OmSend(\"mirar\");";
             byte[] sig = new RSACryptoServiceProvider(1024).SignData(Encoding.Unicode.GetBytes(code), new SHA1CryptoServiceProvider());
             Assert.False(CTrigger.VerifyTriggerCodeSignature(code, Convert.ToBase64String(sig)));
+
+            // Imported over a trigger of the same name: overwriting is accepted, the tampered code is not; the old one stays.
+            CTriggerCollection mine = new CTriggerCollection { new CTrigger("codigo", "hola", "mirar", null, CTrigger.TriggerAction.SendCommand, null) };
+            CTriggerCollection other = new CTriggerCollection { new CTrigger("codigo", "hola", code, null, CTrigger.TriggerAction.Sharp, null,
+                true, false, false, CTrigger.TriggerRegExpTypes.RegExp, Convert.ToBase64String(sig)) };
+            string file = Path.GetTempFileName();
+            other.ExportToXml(file);
+            MudStandIn.WithModals(() => mine.ImportFromXml(file, null), m => m.DialogResult = m.Text == "Atención" ? DialogResult.Yes : DialogResult.No);
+            File.Delete(file);
+            Assert.Equal("mirar", Assert.Single(mine.Cast<CTrigger>()).Action);
         }
     }
 }

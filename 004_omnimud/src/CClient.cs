@@ -107,14 +107,12 @@ namespace omnimud
 		{
 			add
 			{
-				// A wrapped delegate compares equal to the original handler (same target and
-				// method), so removing the same handler still unsubscribes it.
-				this._e_received += new receiveHandler(value);
+				this._e_received += value;
 			}
 			
 			remove
 			{
-				this._e_received -= new receiveHandler(value);
+				this._e_received -= value;
 			}
 		}
 		
@@ -130,12 +128,12 @@ namespace omnimud
 		{
 			add
 			{
-				this._e_disconnect += new DisconnectEventHandler(value);				
+				this._e_disconnect += value;				
 			}
 			
 			remove
 			{
-				this._e_disconnect -= new DisconnectEventHandler(value);
+				this._e_disconnect -= value;
 			}
 		}
 		#endregion
@@ -241,13 +239,15 @@ namespace omnimud
 					// Esto puede fallar
 					try 
 					{
-						// A read that throws ends the thread right away without raising
-						// ClientDisconnect.
+						// A read that throws ends the thread. ClientDisconnect is raised unless
+						// Disconnect closed the stream, as it has already raised it with User.
 						numberOfBytesRead = stream.Read(receivedBytes, 0, receivedBytes.Length);
 					}
 					catch (Exception) 
 					{ 
 						// Hubo algún problema en la red, el servidor se desconecto
+						if (stream.CanRead && _e_disconnect != null)
+							_e_disconnect(this, new EventDisconnect(EventDisconnect.DisconnectByReasons.Server));
 						return;
 					}
 
@@ -258,7 +258,7 @@ namespace omnimud
 
 						if (_e_disconnect != null)
 							_e_disconnect(this, new EventDisconnect(EventDisconnect.DisconnectByReasons.Server));
-						break;
+						return;
 					}
 
 					// Convertimos bytes a String para mostrar

@@ -100,7 +100,7 @@ namespace omnimud
                             else
                                 ls_index++;
 
-                        if (((converge == false) && (wrap_oldest != false) && (ls_index < 0)) || ((wrap_oldest == false) && (ls_index >= List.Count)))
+                        if (((converge != false) && (wrap_oldest != false) && (ls_index < 0)) || ((wrap_oldest == false) && (ls_index >= List.Count)))
                             found = true;
                     }
                 } while (found == false);

@@ -331,6 +331,8 @@ namespace omnimud {
       }
       public static bool DeleteCharacter(string id){
          CCharacter c=GetCharacter(id);
+         if(c==null)
+            return false;
          // The default is held by name in the mud key, so it is cleared when it points at this
          // character.
          if(CRegistro.GetDefaultCharacter(c.Mud)==id)
@@ -429,7 +431,7 @@ namespace omnimud {
          if(string.IsNullOrEmpty(CharacterID) || string.IsNullOrEmpty(command))
             return null;
          CAliasCollection AlCol=CRegistro.GetAliases(CharacterID);
-         if(!AlCol.ContainsKey(command))
+         if(AlCol==null || !AlCol.ContainsKey(command))
             return null;//Si no existe devolvemos null
          return new CAlias(command,(string)AlCol[(object)command]);
       }
@@ -982,7 +984,8 @@ namespace omnimud {
       public static CPathDictionary GetPathDictionary(string MudID,char abbr){
          if(string.IsNullOrEmpty(MudID))
             return null;
-         return CRegistro.GetPathsDictionary(MudID)[abbr];
+         CPathDictionaryCollection PtdCol=CRegistro.GetPathsDictionary(MudID);
+         return PtdCol==null?null:PtdCol[abbr];
       }
       public static bool SetPathsDictionary(CPathDictionaryCollection PtdCol,string MudID){
          int k;//Guardamos en un array de string cada elemento de la colección con el formato: 

@@ -56,6 +56,12 @@ namespace omnimud
                 // Errors are spoken, since no caller on this thread could handle them.
                 CSintetizer.JFWSayString("Escepción: " + ex.Message + ".", false);
             }
+            finally
+            {
+                sr.Close();
+                sw.Close();
+                sk.Close();
+            }
         }
     }
 }

@@ -27,6 +27,8 @@ namespace omnimud
         private static List<string> _sound_names = null;
         private static List<string> _music_names = null;
         private static List<string> _trigger_sound_names = null;
+        // The cleanup timer's thread and the UI thread use the name lists at the same time.
+        private static object _names_lock = new object();
         private static CSoundDownloaderCollection _sounds_downloaders = null;
         private static Hashtable _tbl_sound_priority = null;
         private static Hashtable _tbl_music_priority = null;
@@ -301,12 +303,15 @@ namespace omnimud
            
 
             //Añadimos el nombre del sonido a la tabla correspondiente:
-            if (s_type == SoundType.Sound)
-                SoundNames.Add(name);
-            else if (s_type == SoundType.Music)
-                MusicNames.Add(name);
-            else
-                TriggerSoundNames.Add(name);
+            lock (_names_lock)
+            {
+                if (s_type == SoundType.Sound)
+                    SoundNames.Add(name);
+                else if (s_type == SoundType.Music)
+                    MusicNames.Add(name);
+                else
+                    TriggerSoundNames.Add(name);
+            }
                      
             //El bucle:
             if (loop != 0)
@@ -342,40 +347,43 @@ namespace omnimud
         /// </summary>
         public static void tmr_clean_Elapsed(object sender, ElapsedEventArgs e)
         {
-            List<string> quitar = new List<string>();
-            foreach (string soundName in SoundNames)
+            lock (_names_lock)
             {
-                if (!Engine.IsCurrentlyPlaying(soundName))
+                List<string> quitar = new List<string>();
+                foreach (string soundName in SoundNames)
                 {
-                    Engine.RemoveSoundSource(soundName);
-                    quitar.Add(soundName);
+                    if (!Engine.IsCurrentlyPlaying(soundName))
+                    {
+                        Engine.RemoveSoundSource(soundName);
+                        quitar.Add(soundName);
+                    }
                 }
-            }
-            foreach (string soundName in quitar)
-                SoundNames.Remove(soundName);
-            quitar.Clear();
-            foreach (string musicName in MusicNames)
-            {
-                if (!Engine.IsCurrentlyPlaying(musicName))
+                foreach (string soundName in quitar)
+                    SoundNames.Remove(soundName);
+                quitar.Clear();
+                foreach (string musicName in MusicNames)
                 {
-                    Engine.RemoveSoundSource(musicName);
-                    quitar.Add(musicName);
+                    if (!Engine.IsCurrentlyPlaying(musicName))
+                    {
+                        Engine.RemoveSoundSource(musicName);
+                        quitar.Add(musicName);
+                    }
                 }
-            }
-            foreach (string musicName in quitar)
-                MusicNames.Remove(musicName);
-            quitar.Clear();
-            foreach (string soundName in TriggerSoundNames)
-            {
-                if (!Engine.IsCurrentlyPlaying(soundName))
+                foreach (string musicName in quitar)
+                    MusicNames.Remove(musicName);
+                quitar.Clear();
+                foreach (string soundName in TriggerSoundNames)
                 {
-                    Engine.RemoveSoundSource(soundName);
-                    quitar.Add(soundName);
+                    if (!Engine.IsCurrentlyPlaying(soundName))
+                    {
+                        Engine.RemoveSoundSource(soundName);
+                        quitar.Add(soundName);
+                    }
                 }
+                foreach (string soundName in quitar)
+                    TriggerSoundNames.Remove(soundName);
+                quitar.Clear();
             }
-            foreach (string soundName in quitar)
-                TriggerSoundNames.Remove(soundName);
-            quitar.Clear();
             GC.Collect();
         }
 
@@ -475,12 +483,15 @@ namespace omnimud
                     break;
             }
             string nSound = null;
-            foreach (string soundItem in LstSounds)
+            lock (_names_lock)
             {
-                if (soundItem == name)
+                foreach (string soundItem in LstSounds)
                 {
-                    nSound = soundItem;
-                    break;
+                    if (soundItem == name)
+                    {
+                        nSound = soundItem;
+                        break;
+                    }
                 }
             }
             if (String.IsNullOrEmpty(nSound))
@@ -533,9 +544,12 @@ namespace omnimud
                 tmr.Dispose();
             }
             tmrSnds.Clear();
-            foreach (string nSound in LstSounds)
-                Engine.RemoveSoundSource(nSound);
-            LstSounds.Clear();
+            lock (_names_lock)
+            {
+                foreach (string nSound in LstSounds)
+                    Engine.RemoveSoundSource(nSound);
+                LstSounds.Clear();
+            }
 
             if (s_type == SoundType.Sound)
                 TblSoundPriority.Clear();

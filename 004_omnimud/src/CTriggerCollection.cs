@@ -140,16 +140,13 @@ namespace omnimud
                         break;
                     }
                 }
-                // The existing trigger is removed only after the user agrees; "No" keeps it and
-                // skips the imported one.
+                // The existing trigger is removed only when the imported one is added; "No" here or
+                // at the signature prompts keeps it and skips the imported one.
                 if (itm != null)
                 {
                     if (MessageBox.Show("Ya existe un trigger llamado " + itm.Name + ". ¿Deseas sobreescribirlo?", "Atención",
                         MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
                         continue;
-
-                    Remove(itm);
-
                 }
                 // Only C# and VB.NET actions carry code, so only they are checked for a signature.
                 if (item.What == CTrigger.TriggerAction.Sharp || item.What == CTrigger.TriggerAction.VBNet)
@@ -176,6 +173,8 @@ namespace omnimud
                         else item.Signature = null;
                     }
                 }
+                if (itm != null)
+                    Remove(itm);
                 Add(item);
                 count++;
             }

@@ -216,7 +216,6 @@ namespace omnimud
             // Counter and sound names are instance fields, so a second count on the same instance
             // overwrites the first one's state.
             _ticks_count = ticks;
-            tmr.Start();
             _count_sound_name = _count_end_sound = null;
             if (!string.IsNullOrEmpty(SoundUntil))
             {
@@ -234,6 +233,8 @@ namespace omnimud
                     _count_end_sound = sound_end;
             }
 
+            // The timer starts once the sound names are set, so even a first tick can end the count.
+            tmr.Start();
             // Polls until tmr_Elapsed brings the counter to zero or the form is closed.
             try
             {
@@ -250,12 +251,12 @@ namespace omnimud
                 if (_cln == null || Cln.Disposing || _cln.IsDisposed)
                 {
                     _ticks_count = 0;
-                    StopSound(_count_sound_name);
+                    CSounds.StopSound(_count_sound_name, CSounds.SoundType.Triggers);
                 }
             }
             catch (ObjectDisposedException)
             {
-                StopSound(_count_sound_name);
+                CSounds.StopSound(_count_sound_name, CSounds.SoundType.Triggers);
             }
         }
 
@@ -273,7 +274,8 @@ namespace omnimud
                     return;
                 }
                 _ticks_count--;
-                if (_ticks_count == 0)
+                // A count of zero or less ends on the first tick.
+                if (_ticks_count <= 0)
                 {
                     ((CExtendedTimer)sender).Stop();
                     if (!string.IsNullOrEmpty(_count_sound_name))

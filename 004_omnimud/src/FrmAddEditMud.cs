@@ -177,7 +177,7 @@ namespace omnimud
 			}
 			else
 			{
-				if(!CRegistro.AddMud(this.TxtNombre.Text, this.TxtHost.Text, puerto, this.TxtSaveCommand.Text, this.TxtQuitCommand.Text, CmbRules.SelectedItem.ToString(), this.TxtSound.Text))
+				if(!CRegistro.AddMud(this.TxtNombre.Text, this.TxtHost.Text, puerto, this.TxtSaveCommand.Text, this.TxtQuitCommand.Text, CmbRules.SelectedIndex == 0 ? "" : CmbRules.SelectedItem.ToString(), this.TxtSound.Text))
 				{
 					MessageBox.Show("Error al introducir el nuevo mud.\n", "error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 					return;

@@ -182,6 +182,7 @@ namespace omnimud
                     break;
                 case 3: // código c#
                     this.TxtSound.Enabled = this.BtnBrowse.Enabled = this.LblSound.Enabled = false;
+                    this.TxtAction.Enabled = this.LblAction.Enabled = true;
                     this.LblAction.AccessibleDescription = this.LblAction.AccessibleName = "Código c#:";
                     this.LblAction.Text = "&Código c#:";
                     this.TxtAction.AccessibleDescription = this.TxtAction.AccessibleName = "Código c#:";
@@ -195,6 +196,7 @@ namespace omnimud
                     break;
                 case 4: // código vb.net
                     this.TxtSound.Enabled = this.BtnBrowse.Enabled = this.LblSound.Enabled = false;
+                    this.TxtAction.Enabled = this.LblAction.Enabled = true;
                     this.LblAction.AccessibleDescription = this.LblAction.AccessibleName = "Código Vb.Net:";
                     this.LblAction.Text = "&Código Vb.Net:";
                     this.TxtAction.AccessibleDescription = this.TxtAction.AccessibleName = "Código Vb.Net:";

@@ -304,9 +304,10 @@ namespace omnimud
                     }
             // Updates the cached list of default IDs in place so AfterSelect sees the change
             // without reading the registry again. If this mud already had a default, its ID is
-            // swapped for the new one; otherwise the new one is added.
-            if ((DefaultCharacters.Length != 0) && (!String.IsNullOrEmpty(artaux)))
-                DefaultCharacters[Array.IndexOf<string>(DefaultCharacters, artaux)] = n.Tag.ToString();
+            // swapped for the new one; otherwise, or when its ID is not cached, the new one is added.
+            int pos;
+            if ((DefaultCharacters.Length != 0) && (!String.IsNullOrEmpty(artaux)) && ((pos = Array.IndexOf<string>(DefaultCharacters, artaux)) != -1))
+                DefaultCharacters[pos] = n.Tag.ToString();
             else
             {
                 Array.Resize(ref DefaultCharacters, DefaultCharacters.Length + 1);

@@ -765,6 +765,9 @@ namespace omnimud
                 Query = FndTxtMensajes;
             }
 
+            // aún no se ha buscado nada en este cuadro
+            if (String.IsNullOrEmpty(Query)) return;
+
             int res;
             int deInicio;
             int hastaElFinal;
@@ -1318,7 +1321,8 @@ namespace omnimud
         public void cliente_dataReceived(object sender, string response, int bytesReceived)
         {
 
-            if (this.Disposing || (cliente != null && !cliente.connected)) 
+            // sólo se descarta lo que llega del socket ya cerrado; los avisos locales se muestran siempre
+            if (this.Disposing || (cliente != null && sender == cliente && !cliente.connected)) 
                 return;
             
                 if (this.InvokeRequired)
@@ -1335,7 +1339,7 @@ namespace omnimud
                 else
                 {
                     // volvemos a comprobarlo, el formulario puede haberse cerrado mientras tanto
-                    if (this.Disposing || (cliente != null && !cliente.connected))
+                    if (this.Disposing || (cliente != null && sender == cliente && !cliente.connected))
                         return;
                     if (!String.IsNullOrEmpty(response))
                         ProcessResponse(response);
@@ -1669,8 +1673,11 @@ namespace omnimud
                 // es un email
                 if (Regex.IsMatch(e.LinkText, @"^[a-zA-Z0-9_-]{2,15}@[a-zA-Z0-9_-]{2,15}.[a-zA-Z]{2,4}(.[a-zA-Z]{2,4})?$"))
                     info.FileName = "mailto:" + e.LinkText;
-                else
+                // sólo se abren direcciones web o ftp, nunca ficheros ni rutas de red
+                else if (Regex.IsMatch(e.LinkText, @"^((ht|f)tps?://|www\.)", RegexOptions.IgnoreCase))
                     info.FileName = e.LinkText;
+                else
+                    return;
 
                 info.WindowStyle = ProcessWindowStyle.Normal;
                 info.CreateNoWindow = true;
@@ -2152,6 +2159,7 @@ namespace omnimud
                                 #region Colores de texto
 
                                 case "30":
+                                case "39": // color por defecto del cuadro
                                     TxtRecibido.SelectionColor = Color.Black;
                                     break;
                                 case "31":
@@ -2173,14 +2181,12 @@ namespace omnimud
                                     TxtRecibido.SelectionColor = Color.Cyan;
                                     break;
                                 case "37":
-                                case "39":
                                     TxtRecibido.SelectionColor = Color.White;
                                     break;
                                 #endregion
 
                                 #region Colores de fondo
                                 case "40":
-                                case "49":
                                     TxtRecibido.SelectionBackColor = Color.Black;
                                     break;
                                 case "41":
@@ -2202,6 +2208,7 @@ namespace omnimud
                                     TxtRecibido.SelectionBackColor = Color.Cyan;
                                     break;
                                 case "47":
+                                case "49": // fondo por defecto del cuadro
                                     TxtRecibido.SelectionBackColor = Color.White;
                                     break;
                                     #endregion
@@ -3213,6 +3220,8 @@ namespace omnimud
             foreach (CTrigger trigger in _tr_col)
             {
                 to_add = false;
+                // cada trigger sólo lleva sus propias incógnitas
+                incognitas.Clear();
                 // el trigger está habilitado y no empieza por @, ya que los triggers con @ se lanzan en ProcessInputCommand
                 if (trigger.Enabled && !trigger.Happen.StartsWith("@"))
                 {
@@ -3308,14 +3317,17 @@ namespace omnimud
                 #region Con expresiones regulares?
                 if (tr.UseRegExp)
                 {
+                    // se manda la acción, con los grupos de la coincidencia ($1...) sustituidos
+                    Match coincidencia;
                     if (tr.CaseSensitive)
                     {
-                        ProcessInputCommand(Regex.Replace(text, tr.Happen, tr.Action, RegexOptions.Singleline));
+                        coincidencia = Regex.Match(text, tr.Happen, RegexOptions.Singleline);
                     }
                     else
                     {
-                        ProcessInputCommand(Regex.Replace(text, tr.Happen, tr.Action, RegexOptions.Singleline | RegexOptions.IgnoreCase));
+                        coincidencia = Regex.Match(text, tr.Happen, RegexOptions.Singleline | RegexOptions.IgnoreCase);
                     }
+                    ProcessInputCommand(coincidencia.Success ? coincidencia.Result(tr.Action) : tr.Action);
                 }
                 else
                 {

@@ -281,6 +281,8 @@ namespace omnimud
 			{
 				MessageBox.Show("No se puede acceder a los paths si no has iniciado sesión con un personaje.\n",
 					"¡Error!", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				ChangeInteractiveControlsListState(false);
+				this.BtnAgregar.Enabled = this.BtnImportar.Enabled = this.LstPaths.Enabled = false;
 				return;
 			}
 

@@ -97,6 +97,8 @@ namespace omnimud
         private void MnuBtnConectarPJ_Click(object sender, EventArgs e)
         {
             CCharacter Persona = CRegistro.GetCharacter(((MenuItem)sender).Tag.ToString());
+            if (Persona == null)
+                return;
             FrmCliente fr = new FrmCliente(CRegistro.GetMud(Persona.Mud), Persona);
             fr.Owner = this;
             fr.Show();
