@@ -280,15 +280,6 @@ namespace omnimud
 				} 
 				while (stream != null);
 
-				// El servidor termino la comunicación
-				if (numberOfBytesRead == 0) 
-				{
-					this.tcp.Close();
-
-					if (_e_disconnect != null)_e_disconnect(this, new EventDisconnect(EventDisconnect.DisconnectByReasons.Server));
-					break;
-				}
-				
 				if (_e_received != null)
 					_e_received(this, auxsb.ToString(), BytesRead);
 
