@@ -389,7 +389,7 @@ namespace AutoUpdater
 
         private void DeleteUpdateFiles()
         {
-            bool deleterol = false;
+            bool delete_error = false;
             string x_files = null;
 
             if (File.Exists(program_path + "\\update.xml"))
@@ -401,7 +401,7 @@ namespace AutoUpdater
                 catch (Exception)
                 {
                     x_files = "update.xml";
-                    deleterol = true;
+                    delete_error = true;
                 }
             }
 
@@ -421,10 +421,10 @@ namespace AutoUpdater
                     {
                         x_files += ", update." + extension_fich_descarga;
                     }
-                    deleterol = true;
+                    delete_error = true;
                 }
             }
-            if (deleterol)
+            if (delete_error)
             {
                 MessageBox.Show("Quedaron ficheros sin borrar del proceso de instalación. Deberás borrarlos manualmente. Los ficheros son: " + x_files + ".\n", "¡Atención!", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
@@ -585,7 +585,6 @@ namespace AutoUpdater
                         break;
                     case "delete":
                         {
-                            string borrar;
                             string checkIfExists;
 
                             if (node.Attributes["checkIfExists"] == null)
@@ -593,8 +592,7 @@ namespace AutoUpdater
                             else
                                 checkIfExists = node.Attributes["checkIfExists"].Value;
                             
-                            borrar = checkIfExists;
-                            if (string.IsNullOrEmpty(borrar) || borrar == "true")
+                            if (string.IsNullOrEmpty(checkIfExists) || checkIfExists == "true")
                             {
                                 if (!File.Exists(program_path + "\\" + node.InnerText))
                                 {
