@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.IO;
-using System.Text;
 
 namespace AutoUpdater {
     static class Program {
@@ -94,9 +93,7 @@ namespace AutoUpdater {
 
             // Only one trailing backslash is removed. Example: "c:\prog\" becomes "c:\prog".
             if (strPath.Substring(strPath.Length - 1, 1) == "\\") {
-                StringBuilder strPath2 = new StringBuilder(strPath);
-                strPath2.Remove(strPath.Length - 1, 1);
-                strPath = strPath2.ToString();
+                strPath = strPath.Remove(strPath.Length - 1, 1);
             }
 
             if (!Directory.Exists(strPath)) {
