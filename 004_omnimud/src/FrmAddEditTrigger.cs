@@ -154,9 +154,7 @@ namespace omnimud
         /// </summary>
         private void CmbWhat_SelectedIndexChanged(object sender, EventArgs e)
         {
-            int i = this.CmbWhat.SelectedIndex;
-
-            switch (i)
+            switch (this.CmbWhat.SelectedIndex)
             {
                 case 0: // Realizar una acción
                     this.TxtSound.Enabled = this.BtnBrowse.Enabled = this.LblSound.Enabled = false;
