@@ -88,13 +88,6 @@ namespace omnimud
             StringBuilder Texto = new StringBuilder();
             TextBox ctrl = null;
 
-            bool EsMudPorDefecto = false;
-
-            if ((tipo_form == FrmAddEditCharacter.TIPO_EDITAR) && (personaje != null))
-            {
-                EsMudPorDefecto = (CRegistro.GetDefaultCharacter(personaje.Mud) == personaje.ID);
-            }
-
             TxtNombre.Text = TxtNombre.Text.Trim();
             TxtPassword.Text = TxtPassword.Text.Trim();
 
