@@ -155,15 +155,15 @@ namespace omnimud
 		}
 		private void MnuEditar_Click(object sender, EventArgs e)
 		{
-			BtnEditar_Click((object)sender, e);
+			BtnEditar_Click(sender, e);
 		}
 		private void MnuQuitar_Click(object sender, EventArgs e)
 		{
-			BtnQuitar_Click((object)sender, e);
+			BtnQuitar_Click(sender, e);
 		}
 		private void MnuAgregar_Click(object sender, EventArgs e)
 		{
-			BtnAgregar_Click((object)sender, e);
+			BtnAgregar_Click(sender, e);
 		}
 		private void BtnCerrar_Click(object sender, EventArgs e)
 		{
