@@ -49,15 +49,14 @@ namespace omnimud
 			CAliasCollection aliases = CRegistro.GetAliases(_current_character.ID);
 			CAlias alias;
 			int i;
-			bool e;
 
 			LstAliases.Items.Clear();
 			if (aliases == null || aliases.Count == 0) {
-				BtnEditar.Enabled = BtnQuitar.Enabled = MnuEditar.Enabled = MnuQuitar.Enabled = BtnExportar.Enabled = e = false;
+				BtnEditar.Enabled = BtnQuitar.Enabled = MnuEditar.Enabled = MnuQuitar.Enabled = BtnExportar.Enabled = false;
 				return;
 			}
 
-			BtnEditar.Enabled = BtnQuitar.Enabled = MnuEditar.Enabled = MnuQuitar.Enabled = BtnExportar.Enabled = e = true;
+			BtnEditar.Enabled = BtnQuitar.Enabled = MnuEditar.Enabled = MnuQuitar.Enabled = BtnExportar.Enabled = true;
 
 			for (i = 0; i < aliases.Count; i++) {
 				alias = aliases[i];
@@ -74,7 +73,7 @@ namespace omnimud
 			if (LstAliases.Items.Count > 0) {
 				LstAliases.Sort();
 				if (ItSelected != null && LstAliases.Items.IndexOf(ItSelected) != -1) {
-					ItSelected.Focused = ItSelected.Selected = e = true;
+					ItSelected.Focused = ItSelected.Selected = true;
 				} else {
 					LstAliases.Items[0].Selected = true;
 					LstAliases.Items[0].Focused = true;
