@@ -164,24 +164,24 @@ namespace omnimud
 
             ContextMenu contextmud = new ContextMenu();
 
-            MenuItem miMudUnico, miMudunicoExporCompleto, 
+            MenuItem miMudUnico, miMudUnicoExporSolo, 
                         miTodosMudsexporCompl, miTodosMudsexporSolo ;
 
             MenuItem unico = new MenuItem("&Mud seleccionado"), 
                     todos = new MenuItem("&Todos los muds almacenados");
 
             miMudUnico = new MenuItem("Mud completo (incluyendo personajes)...");
-            miMudunicoExporCompleto = new MenuItem("Mud &solo (sin personajes)...");
+            miMudUnicoExporSolo = new MenuItem("Mud &solo (sin personajes)...");
             miTodosMudsexporCompl = new MenuItem("Muds completos (incluyendo personajes)...");
             miTodosMudsexporSolo = new MenuItem("Muds &solos (sin personajes)...");
 
             miMudUnico.Click += new EventHandler(this.MnuBtnExportarMudCompleto_Click);
-            miMudunicoExporCompleto.Click += new EventHandler(this.MnuBtnExportarMudSolo_Click);
+            miMudUnicoExporSolo.Click += new EventHandler(this.MnuBtnExportarMudSolo_Click);
             miTodosMudsexporCompl.Click += new EventHandler(this.MnuBtnExportarMudsCompletos_Click);
             miTodosMudsexporSolo.Click += new EventHandler(this.MnuBtnExportarMudsSolos_Click);
 
             unico.MenuItems.Add(miMudUnico);
-            unico.MenuItems.Add(miMudunicoExporCompleto);
+            unico.MenuItems.Add(miMudUnicoExporSolo);
             todos.MenuItems.Add(miTodosMudsexporCompl);
             todos.MenuItems.Add(miTodosMudsexporSolo);
 
