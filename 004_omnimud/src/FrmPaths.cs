@@ -221,9 +221,9 @@ namespace omnimud
 			ContextMenu mnulst;
 			ContextMenu mnubtn;
 
-			MenuItem mnulst_agregar = new MenuItem("Desde &fichero...");
+			MenuItem mnubtn_fichero = new MenuItem("Desde &fichero...");
 			MenuItem mnubtn_mnupath = new MenuItem("Desde otro &personaje");
-			MenuItem mnulst_agregar2 = new MenuItem("&Agregar path");
+			MenuItem mnulst_agregar = new MenuItem("&Agregar path");
 
 			// The character list is read once, so characters created while this window is open do
 			// not appear in the import menu.
@@ -234,22 +234,22 @@ namespace omnimud
 			this.MnuAccionesLstQuitar = new MenuItem("&Quitar");
 
 			// Asociamos los eventos
-			mnulst_agregar2.Click += new EventHandler(this.MnuAccionesLstAgregar_Click);
+			mnulst_agregar.Click += new EventHandler(this.MnuAccionesLstAgregar_Click);
 			this.MnuAccionesLstEditar.Click += new EventHandler(this.MnuAccionesLstEditar_Click);
 			this.MnuAccionesLstQuitar.Shortcut = Shortcut.Del;
 			this.MnuAccionesLstQuitar.Click += new EventHandler(this.MnuAccionesLstQuitar_Click);
 
 			// Creamos el menú
-			mnulst = new ContextMenu(new MenuItem[] { mnulst_agregar2, this.MnuAccionesLstEditar, this.MnuAccionesLstQuitar			});
+			mnulst = new ContextMenu(new MenuItem[] { mnulst_agregar, this.MnuAccionesLstEditar, this.MnuAccionesLstQuitar			});
 			// Selection can change without FillList running, so the enabled state is recomputed
 			// each time the menu opens.
 			mnulst.Popup += new EventHandler(this.MnuAccionesLst_Popup);
 
 			// Asociamos los eventos
-			mnulst_agregar.Click += new EventHandler(this.MnuBtnImportarFichero_Click);
+			mnubtn_fichero.Click += new EventHandler(this.MnuBtnImportarFichero_Click);
 
 			// Creamos el menú
-			mnubtn = new ContextMenu(new MenuItem[] { mnulst_agregar, mnubtn_mnupath });
+			mnubtn = new ContextMenu(new MenuItem[] { mnubtn_fichero, mnubtn_mnupath });
 
 			// Recorremos los diferentes personajes 
 			foreach (CCharacter chr in col_characters)
