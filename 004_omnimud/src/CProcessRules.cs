@@ -22,11 +22,11 @@ namespace omnimud
                 IRule rule;
                 Object obj;
                 string[] files = Directory.GetFiles(System.Windows.Forms.Application.StartupPath + "\\ProcessRules\\","*.dll");
-                foreach (string diles in files)
+                foreach (string file in files)
                 {
                     try
                     {
-                        asm = Assembly.LoadFile(diles);
+                        asm = Assembly.LoadFile(file);
                         // The same assembly identity found under two file names is loaded only
                         // once.
                         if (fullnames.Contains(asm.FullName)) continue;
