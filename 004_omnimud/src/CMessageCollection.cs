@@ -42,7 +42,7 @@ namespace omnimud
         {
             int ls_index, lr_index = 0;
             CMessage res = null;
-            bool converge = false, wrap_oldest = true, found = false;
+            bool converge = false, wrap_oldest = true, exhausted = false;
 
             // The quick rejection relies on the last message having the highest CharEnd.
             if ((List.Count == 0) || (charindex < 0) || (this[List.Count - 1].CharEnd < charindex))
@@ -92,7 +92,7 @@ namespace omnimud
                             ls_index--;
                             lr_index++;
                             if ((ls_index < 0) && (lr_index >= List.Count))
-                                found = true;
+                                exhausted = true;
                         }
                         else
                             if (wrap_oldest)
@@ -101,9 +101,9 @@ namespace omnimud
                                 ls_index++;
 
                         if (((converge != false) && (wrap_oldest != false) && (ls_index < 0)) || ((wrap_oldest == false) && (ls_index >= List.Count)))
-                            found = true;
+                            exhausted = true;
                     }
-                } while (found == false);
+                } while (exhausted == false);
 
                 // Returns the first message whose inclusive range holds charindex.
                 return res;
