@@ -189,7 +189,7 @@ namespace omnimud
             CPathDictionaryCollection dic = null;
             CMovementCollection movs = null;
             CMud new_mud = null;
-            string new_id;
+            string old_id;
             XmlNode nodo_chars = null;
 
             //Comprobamos antes que nada que el nodo sea válido...
@@ -257,8 +257,8 @@ namespace omnimud
                 }
             }
             //comprobamos si ya existe este mud, y preguntamos si se desea sobreescribirlo
-            new_id = CRegistro.GetMudId(new_mud.Name);
-            if (new_id != null)
+            old_id = CRegistro.GetMudId(new_mud.Name);
+            if (old_id != null)
             {
                 CCharacterCollection pjs = null;
 
@@ -267,7 +267,7 @@ namespace omnimud
                     return null;
                 // The second confirmation appears only when the existing mud has characters,
                 // because deleting it also removes them.
-                if ((((pjs = CRegistro.GetCharacters(new_id)) != null) && (pjs.Count > 0)) &&
+                if ((((pjs = CRegistro.GetCharacters(old_id)) != null) && (pjs.Count > 0)) &&
                     (MessageBox.Show("Si sobreescribes este mud con el que estás importando, es posible que se pierdan personajes, " +
                                     "ya que al borrar el actual, también se borrarán los personajes asociados al mismo. Por tanto, " +
                                      "si dichos personajes no se encuentran incluidos en el mud que estás importando, dichos personajes " +
@@ -275,7 +275,7 @@ namespace omnimud
                     return null;
                 
                 //borramos el mud antiguo...
-                if (CRegistro.DeleteMud(new_id, true) == false)
+                if (CRegistro.DeleteMud(old_id, true) == false)
                     throw new Exception("Error al borrar el mud");
             }
             //Guardamos primero todo lo demás
