@@ -71,10 +71,10 @@ namespace omnimud
             for (int i = 0; i < imp.Count; i++)
             {
                 CAlias al = imp[i];
-                if (this[(object)al.Command] != null && MessageBox.Show("Ya existe un alias con el comando " + al.Command +
+                if (this[al.Command] != null && MessageBox.Show("Ya existe un alias con el comando " + al.Command +
                     ". ¿Deseas sobreescribirlo?", "Atención", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.No)
                     continue;
-                this[(object)al.Command] = al.Action;
+                this[al.Command] = al.Action;
                 total_imports++;
             }
             MessageBox.Show(total_imports.ToString() + " alias importado" + ((total_imports != 1) ? "s" : "") + ".", "Omnimud",
@@ -96,7 +96,7 @@ namespace omnimud
                 if (nd.Name != "alias" || (com = nd.Attributes["command"]) == null || (act = nd.Attributes["action"]) == null
                     || com.Value.Length == 0 || CRegistro.CountainRegSeparator(com.Value) || CRegistro.CountainRegSeparator(act.Value))
                     throw new XmlInvalidAliasException("Hay un alias no válido en el fichero XML especificado.");
-                res[(object)com.Value] = act.Value;
+                res[com.Value] = act.Value;
             }
             return res;
         }
