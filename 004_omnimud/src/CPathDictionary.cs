@@ -117,7 +117,7 @@ namespace omnimud
         /// <summary>
         /// Indexa el objeto CPathDictionaryCollection por su parámetro AbbrDir
         /// </summary>
-        /// <param name="name"></param>
+        /// <param name="abbr"></param>
         /// <returns></returns>
         public CPathDictionary this[char abbr]
         {
