@@ -292,7 +292,7 @@ namespace omnimud
                 foreach (DictionaryEntry snd_entry in tbl_p)
                 {
                     ISound x = (ISound)snd_entry.Key;
-                    int i = (int)((object)snd_entry.Value);
+                    int i = (int)snd_entry.Value;
                     if (i > priority) { snd.Stop(); return; }
                     if (i < priority) x.Stop();
                 }
