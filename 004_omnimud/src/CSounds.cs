@@ -223,10 +223,9 @@ namespace omnimud
                 try
                 {
                     //Comprobar que los subdirectorios del path de la descarga existen (o crearlos):
-                    DirectoryInfo di = default(DirectoryInfo);
                     // CreateDirectory builds every missing level and does nothing if the folder
                     // already exists.
-                    di = Directory.CreateDirectory(path);
+                    Directory.CreateDirectory(path);
 
                     wc.DownloadFileCompleted += new AsyncCompletedEventHandler(wc_DownloadFileCompleted);
                     wc.FileName = path + "\\" + soundName;
