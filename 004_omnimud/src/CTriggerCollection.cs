@@ -120,11 +120,11 @@ namespace omnimud
             XmlDocument doc = new XmlDocument();
             doc.Load(path);
 
-            XmlNode paths = doc.SelectSingleNode("/triggers");
-            if (paths == null)
+            XmlNode triggers = doc.SelectSingleNode("/triggers");
+            if (triggers == null)
                 throw new XmlInvalidOxfFileException("No se encontró el nodo raíz paths en el fichero XML especificado.");
 
-            XmlNodeList nodos = paths.ChildNodes;
+            XmlNodeList nodos = triggers.ChildNodes;
             int count = 0;
             CTrigger item = null;
             foreach (XmlNode nodo in nodos)
@@ -191,14 +191,14 @@ namespace omnimud
                 throw new NullReferenceException("El nodo XML para obtener los triggers no puede ser un objeto nulo");
             if (nodo.Name != "triggers")
                 throw new XmlInvalidTriggerException("El name del nodo triggers es incorrecto");
-            CTriggerCollection paths = new CTriggerCollection();
-            CTrigger path;
+            CTriggerCollection triggers = new CTriggerCollection();
+            CTrigger trigger;
             foreach (XmlNode nodo_t in nodo.ChildNodes)
             {
-                path = CTrigger.CreateTriggerFromXml(nodo_t, CharacterID);
-                paths.Add(path);
+                trigger = CTrigger.CreateTriggerFromXml(nodo_t, CharacterID);
+                triggers.Add(trigger);
             }
-            return paths;
+            return triggers;
         }
     }//fin clase CTriggerCollection
 }//fin namespace
