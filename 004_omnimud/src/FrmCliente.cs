@@ -2067,15 +2067,15 @@ namespace omnimud
                 TxtRecibido.SelectionColor = colorTexto;
                 TxtRecibido.SelectionBackColor = colorFondo;
 
-                for (int i = 0; i < (int)arrayTexto.Length; i++)
+                for (int i = 0; i < arrayTexto.Length; i++)
                 {
                     // forzamos el color de fondo, porque si no lo hago cada vuelta, me vuelve a cambiar el color de fondo.
                     TxtRecibido.SelectionBackColor = colorFondo;
                     str = arrayTexto[i];
                     if (!String.IsNullOrEmpty(str))
                     {
-                        int posM = (int)str.IndexOf("m");
-                        int posUltimoPuntoComa = (int)str.LastIndexOf(";");
+                        int posM = str.IndexOf("m");
+                        int posUltimoPuntoComa = str.LastIndexOf(";");
 
                         if (posM == -1 || i == 0) // inecesario ya que si no tengo secuencias "raras" por medio, no salto en la primera
                             TxtRecibido.AppendText(arrayTexto[i].Replace("all_speak:", ""));
