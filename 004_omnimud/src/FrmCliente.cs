@@ -2086,7 +2086,6 @@ namespace omnimud
                             if (posUltimoPuntoComa > posM)
                                 posUltimoPuntoComa = -1;
 
-                            string str2 = str.Substring(posUltimoPuntoComa + 1, posM - (posUltimoPuntoComa + 1));
                             switch (str.Substring(posUltimoPuntoComa + 1, posM - (posUltimoPuntoComa + 1)))
                             {
                                 case "0": // apagados todos los atributos
@@ -3338,11 +3337,9 @@ namespace omnimud
                     {
                         // las incógnitas se sustituyen en la acción a partir de %1
                         string outp = tr.Action;
-                        string var = String.Empty;
                         for (int i = 0; i < incognitas.Length; i++)
                         {
-                            var = incognitas[i];
-                            outp = outp.Replace("%" + Convert.ToString(i + 1), var);
+                            outp = outp.Replace("%" + Convert.ToString(i + 1), incognitas[i]);
                         }
 
                         ProcessInputCommand(outp);
@@ -3384,8 +3381,7 @@ namespace omnimud
                             string guidStr;
                             do
                             {
-                                Guid guidTmp = Guid.NewGuid();
-                                guidStr = guidTmp.ToString();
+                                guidStr = Guid.NewGuid().ToString();
                             } while (CRegistro.GetTriggerByGuid(guidStr, character.ID) != null);
 
                             tr.Guid = guidStr;
