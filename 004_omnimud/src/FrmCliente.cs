@@ -1818,7 +1818,7 @@ namespace omnimud
 
         private string ProcessNegotiation(string texto)
         {
-            string[] arr = texto.Split('ÿ');
+            string[] arr = texto.Split(CNegotiation.NEGOTIATE_IAC);
             int i;
             string str, command;
             for (i = 0; i < arr.Length; i++)
@@ -1826,7 +1826,7 @@ namespace omnimud
                 #region Parte de la negociación
                 str = arr[i];
                 if (!String.IsNullOrEmpty(str) && str.Length >= 2 &&
-                    Array.IndexOf<char>(new char[] { 'û', 'ü', 'ý', 'þ' }, str[0]) != -1)
+                    Array.IndexOf<char>(new char[] { CNegotiation.NEGOTIATE_WILL, CNegotiation.NEGOTIATE_WONT, CNegotiation.NEGOTIATE_DO, CNegotiation.NEGOTIATE_DONT }, str[0]) != -1)
                 {
                     if (!_options.EnableTelnetNegotiation)
                     {
@@ -1837,22 +1837,22 @@ namespace omnimud
 
                         // hacemos las negociaciones que necesitemos con el servidor
                         command = str.Substring(0, 2);
-                        if (command == new string(new char[] { 'û', (char)1 }))
+                        if (command == new string(new char[] { CNegotiation.NEGOTIATE_WILL, CNegotiation.NEGOTIATE_NO_ECHO }))
                         {
                             #region Activate password field
                             // activate password field
                             TxtEnviar.Multiline = false;
                             TxtEnviar.PasswordChar = '*'; ;
-                            cliente.send(new string(new char[] { 'ÿ', 'ý', (char)1 }));
+                            cliente.send(new string(new char[] { CNegotiation.NEGOTIATE_IAC, CNegotiation.NEGOTIATE_DO, CNegotiation.NEGOTIATE_NO_ECHO }));
                             #endregion
                         }
-                        else if (command == new string(new char[] { 'ü', (char)1 }))
+                        else if (command == new string(new char[] { CNegotiation.NEGOTIATE_WONT, CNegotiation.NEGOTIATE_NO_ECHO }))
                         {
                             #region Disable password field
                             // active multiline and disable password field
                             TxtEnviar.Multiline = true;
                             TxtEnviar.PasswordChar = (char)0;
-                            cliente.send(new string(new char[] { 'ÿ', 'þ', (char)1 }));
+                            cliente.send(new string(new char[] { CNegotiation.NEGOTIATE_IAC, CNegotiation.NEGOTIATE_DONT, CNegotiation.NEGOTIATE_NO_ECHO }));
                             #endregion
                         }
 
