@@ -1818,7 +1818,7 @@ namespace omnimud
 
         private string ProcessNegotiation(string texto)
         {
-            string[] arr = texto.Split('ÿ');
+            string[] arr = texto.Split(CNegotiation.NEGOTIATE_IAC);
             int i;
             string str, command;
             for (i = 0; i < arr.Length; i++)
@@ -1826,7 +1826,7 @@ namespace omnimud
                 #region Parte de la negociación
                 str = arr[i];
                 if (!String.IsNullOrEmpty(str) && str.Length >= 2 &&
-                    Array.IndexOf<char>(new char[] { 'û', 'ü', 'ý', 'þ' }, str[0]) != -1)
+                    Array.IndexOf<char>(new char[] { CNegotiation.NEGOTIATE_WILL, CNegotiation.NEGOTIATE_WONT, CNegotiation.NEGOTIATE_DO, CNegotiation.NEGOTIATE_DONT }, str[0]) != -1)
                 {
                     if (!_options.EnableTelnetNegotiation)
                     {
@@ -1837,22 +1837,22 @@ namespace omnimud
 
                         // hacemos las negociaciones que necesitemos con el servidor
                         command = str.Substring(0, 2);
-                        if (command == new string(new char[] { 'û', (char)1 }))
+                        if (command == new string(new char[] { CNegotiation.NEGOTIATE_WILL, CNegotiation.NEGOTIATE_NO_ECHO }))
                         {
                             #region Activate password field
                             // activate password field
                             TxtEnviar.Multiline = false;
                             TxtEnviar.PasswordChar = '*'; ;
-                            cliente.send(new string(new char[] { 'ÿ', 'ý', (char)1 }));
+                            cliente.send(new string(new char[] { CNegotiation.NEGOTIATE_IAC, CNegotiation.NEGOTIATE_DO, CNegotiation.NEGOTIATE_NO_ECHO }));
                             #endregion
                         }
-                        else if (command == new string(new char[] { 'ü', (char)1 }))
+                        else if (command == new string(new char[] { CNegotiation.NEGOTIATE_WONT, CNegotiation.NEGOTIATE_NO_ECHO }))
                         {
                             #region Disable password field
                             // active multiline and disable password field
                             TxtEnviar.Multiline = true;
                             TxtEnviar.PasswordChar = (char)0;
-                            cliente.send(new string(new char[] { 'ÿ', 'þ', (char)1 }));
+                            cliente.send(new string(new char[] { CNegotiation.NEGOTIATE_IAC, CNegotiation.NEGOTIATE_DONT, CNegotiation.NEGOTIATE_NO_ECHO }));
                             #endregion
                         }
 
@@ -2067,15 +2067,15 @@ namespace omnimud
                 TxtRecibido.SelectionColor = colorTexto;
                 TxtRecibido.SelectionBackColor = colorFondo;
 
-                for (int i = 0; i < (int)arrayTexto.Length; i++)
+                for (int i = 0; i < arrayTexto.Length; i++)
                 {
                     // forzamos el color de fondo, porque si no lo hago cada vuelta, me vuelve a cambiar el color de fondo.
                     TxtRecibido.SelectionBackColor = colorFondo;
                     str = arrayTexto[i];
                     if (!String.IsNullOrEmpty(str))
                     {
-                        int posM = (int)str.IndexOf("m");
-                        int posUltimoPuntoComa = (int)str.LastIndexOf(";");
+                        int posM = str.IndexOf("m");
+                        int posUltimoPuntoComa = str.LastIndexOf(";");
 
                         if (posM == -1 || i == 0) // inecesario ya que si no tengo secuencias "raras" por medio, no salto en la primera
                             TxtRecibido.AppendText(arrayTexto[i].Replace("all_speak:", ""));
@@ -2086,7 +2086,6 @@ namespace omnimud
                             if (posUltimoPuntoComa > posM)
                                 posUltimoPuntoComa = -1;
 
-                            string str2 = str.Substring(posUltimoPuntoComa + 1, posM - (posUltimoPuntoComa + 1));
                             switch (str.Substring(posUltimoPuntoComa + 1, posM - (posUltimoPuntoComa + 1)))
                             {
                                 case "0": // apagados todos los atributos
@@ -3338,11 +3337,9 @@ namespace omnimud
                     {
                         // las incógnitas se sustituyen en la acción a partir de %1
                         string outp = tr.Action;
-                        string var = String.Empty;
                         for (int i = 0; i < incognitas.Length; i++)
                         {
-                            var = incognitas[i];
-                            outp = outp.Replace("%" + Convert.ToString(i + 1), var);
+                            outp = outp.Replace("%" + Convert.ToString(i + 1), incognitas[i]);
                         }
 
                         ProcessInputCommand(outp);
@@ -3384,8 +3381,7 @@ namespace omnimud
                             string guidStr;
                             do
                             {
-                                Guid guidTmp = Guid.NewGuid();
-                                guidStr = guidTmp.ToString();
+                                guidStr = Guid.NewGuid().ToString();
                             } while (CRegistro.GetTriggerByGuid(guidStr, character.ID) != null);
 
                             tr.Guid = guidStr;
