@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.IO;
-using System.Text;
 using System.Windows.Forms;
 using System.Xml;
 
@@ -45,13 +44,7 @@ namespace omnimud
         /// </summary>
         public void ExportToXml(string path)
         {
-            XmlTextWriter wrt = new XmlTextWriter(path, Encoding.UTF8);
-            wrt.Formatting = Formatting.Indented;
-            wrt.WriteStartDocument();
-            this.WriteXml(wrt);
-            wrt.WriteEndDocument();
-            wrt.Flush();
-            wrt.Close();
+            CXmlOperations.WriteXmlFile(path, this.WriteXml);
         }
         /// <summary>
         /// Añade los alias de un fichero XML, preguntando antes de sobreescribir uno existente

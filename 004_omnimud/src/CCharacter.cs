@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Text;
 using System.Windows.Forms;
 using System.Xml;
 
@@ -72,19 +71,7 @@ namespace omnimud
         /// </summary>
         public void WriteToXmlFile(String path, bool IncludeMud)
         {
-            XmlTextWriter wrt = new XmlTextWriter(path, Encoding.UTF8);
-            try
-            {
-                wrt.Formatting = Formatting.Indented;
-                wrt.WriteStartDocument();
-                this.WriteXml(wrt, IncludeMud);
-                wrt.WriteEndDocument();
-                wrt.Flush();
-            }
-            finally
-            {
-                wrt.Close();
-            }
+            CXmlOperations.WriteXmlFile(path, wrt => this.WriteXml(wrt, IncludeMud));
         }
         /// <summary>
         /// Añade al mud MudID el personaje de un nodo XML "character". Todo el nodo se lee antes de

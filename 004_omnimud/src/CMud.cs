@@ -1,5 +1,4 @@
 using System;
-using System.Text;
 using System.Xml;
 using System.IO;
 using System.Windows.Forms;
@@ -157,23 +156,7 @@ namespace omnimud
         /// <param name="path">Ruta del fichero a escribir con todos los datos del MUD</param>
         public void WriteToXmlFile(String path, bool IncludeCharacters)
         {
-            // XmlTextWriter creates or overwrites the file at path. The encoding is declared as
-            // UTF-8 in the XML declaration.
-            XmlTextWriter wrt = new XmlTextWriter(path, Encoding.UTF8);
-            try
-            {
-                wrt.Formatting = Formatting.Indented;
-                wrt.WriteStartDocument();
-
-                this.WriteXml(wrt, IncludeCharacters);
-
-                wrt.WriteEndDocument();
-                wrt.Flush();
-            }
-            finally
-            {
-                wrt.Close();
-            }
+            CXmlOperations.WriteXmlFile(path, wrt => this.WriteXml(wrt, IncludeCharacters));
         }
         /// <summary>
         /// Añade un nuevo mud con las opciones leídas de un nodo XML

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Text;
 using System.Collections;
 using System.Xml;
 using System.IO;
@@ -89,20 +88,7 @@ namespace omnimud
         /// <param name="path">Fichero en el que guardar</param>
         public void WriteToXmlFile(String path, bool IncludeCharacters)
         {
-            // XmlTextWriter creates or overwrites the file at path, declaring UTF-8.
-            XmlTextWriter wrt = new XmlTextWriter(path, Encoding.UTF8);
-            try
-            {
-                wrt.Formatting = Formatting.Indented;
-                wrt.WriteStartDocument();
-                this.WriteXml(wrt, IncludeCharacters);
-                wrt.WriteEndDocument();
-                wrt.Flush();
-            }
-            finally
-            {
-                wrt.Close();
-            }
+            CXmlOperations.WriteXmlFile(path, wrt => this.WriteXml(wrt, IncludeCharacters));
         }
         /// <summary>
         /// Añade todos los muds contenidos en un objeto XML con nombre "muds".

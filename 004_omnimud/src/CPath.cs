@@ -411,13 +411,7 @@ namespace omnimud
         /// <param name="path">Ruta del fichero a guardar</param>
         public void ExportToXml(string path)
         {
-            XmlTextWriter wrt = new XmlTextWriter(path, Encoding.UTF8);
-            wrt.Formatting = Formatting.Indented;
-            wrt.WriteStartDocument();
-            this.WriteXml(wrt);
-            wrt.WriteEndDocument();
-            wrt.Flush();
-            wrt.Close();
+            CXmlOperations.WriteXmlFile(path, this.WriteXml);
         }
         /// <summary>
         /// Importa una lista de paths a partir de un fichero XML de procedencia

@@ -99,15 +99,7 @@ namespace omnimud
         /// </summary>
         public void ExportToXml(String path)
         {
-            XmlTextWriter wrt = new XmlTextWriter(path, System.Text.Encoding.UTF8);
-            wrt.Formatting = Formatting.Indented;
-
-            wrt.WriteStartDocument();
-            WriteXml(wrt);
-            wrt.WriteEndDocument();
-
-            wrt.Flush();
-            wrt.Close();
+            CXmlOperations.WriteXmlFile(path, WriteXml);
         }
         /// <summary>
         /// Adds each child of /triggers after the user confirms name clashes and unsigned or

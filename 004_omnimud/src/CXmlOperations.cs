@@ -1,4 +1,7 @@
+using System;
+using System.Text;
 using System.Windows.Forms;
+using System.Xml;
 
 namespace omnimud
 {
@@ -41,6 +44,22 @@ namespace omnimud
             DialogResult res = dlg.ShowDialog();
             FileName = dlg.FileName;
             return res;
+        }
+
+        /// <summary>
+        /// Creates or overwrites the file at path as indented XML declared as UTF-8, with what write
+        /// puts in it. The file is closed even when writing fails.
+        /// </summary>
+        public static void WriteXmlFile(string path, Action<XmlTextWriter> write)
+        {
+            using (XmlTextWriter wrt = new XmlTextWriter(path, Encoding.UTF8))
+            {
+                wrt.Formatting = Formatting.Indented;
+                wrt.WriteStartDocument();
+                write(wrt);
+                wrt.WriteEndDocument();
+                wrt.Flush();
+            }
         }
     }
 }
