@@ -77,8 +77,9 @@ namespace omnimud
             // Expanding before splitting leaves one single-letter step per move. For example, 2se
             // gives s, s, e, and the result is opposite(e), opposite(s), opposite(s).
             reversed = null;
-            if (String.IsNullOrEmpty(ExpandPath(this._path))) return false;
-            string[] path = SplitPath(ExpandPath(this._path));
+            string expanded = ExpandPath(this._path);
+            if (String.IsNullOrEmpty(expanded)) return false;
+            string[] path = SplitPath(expanded);
             string[] spath = new string[path.Length];
             int i, itemp=path.Length-1;
             bool all_go = true;
